@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+using LorroRix.Helper;
+using Newtonsoft.Json;
+using System.Net.Sockets;
+
+using Newtonsoft.Json.Linq;
+namespace LorroRix
+{
+    class CLoginFaceBook
+    {
+        static string state = "test";
+        static string client_id = "YOUR_FACEBOOK_APP_ID";
+        static string appKey = "YOUR_FACEBOOK_APP_SECRET";
+        static string Return_url = "http://login.notes-login.example";
+
+
+        public static string GetUrl()
+        {
+            string url = String.Format(
+                 "https://www.facebook.com/v2.9/dialog/oauth?client_id={0}&display=popup&response_type=token&redirect_uri={1}",
+                 client_id,
+                 Return_url
+                   );
+            return url;
+        }
+        public string Get_Code(string url)
+        {
+            if (url.Contains("code="))
+                return url.Substring(url.IndexOf("code=") + 5, 32);
+            else
+                return null;
+        }
+        public string Get_TokenNew(string url)
+        {
+            if (url.Contains("token="))
+            {
+                int pos = url.IndexOf("token=");
+                return url.Substring(pos + 6, url.Length - pos - 6);
+
+            }
+            else
+                return null;
+        }
+        public UserOpenWX Get_AccessTokenAndOpenId(string code)
+        {
+            string url = String.Format(
+                "https://graph.facebook.com/debug_token?access_token={0}|{1}&input_token={2}",
+                client_id, appKey, code
+                );
+            string srtResult = MyHttpHelper.HttpNormalGet(url);
+            CReToken result = JsonConvert.DeserializeObject<CReToken>(srtResult);
+
+            JObject jo = JObject.Parse(srtResult);
+            JToken data = jo["data"];
+            string users_id = data.Value<string>("user_id");
+
+            url = String.Format(
+                "https://graph.facebook.com/{0}?fields=id,name,gender,friends&access_token={1}|{2}",
+                users_id, client_id, appKey
+                );
+            string srtResult2 = MyHttpHelper.HttpNormalGet(url);
+            if (!string.IsNullOrWhiteSpace(srtResult2))
+            {
+                JObject jo2 = JObject.Parse(srtResult2);
+                UserOpenWX user = JsonConvert.DeserializeObject<UserOpenWX>(srtResult);
+                user.unionid = users_id;
+                user.openid = users_id;
+                user.sex = jo2["gender"].ToString() == "male" ? "1" : "2";
+                user.nickname = jo2["name"].ToString();
+                return user;
+            }
+            else
+            {
+                return null;
+            }
+
+        }
+        public CReToken Get_AccessToken(string code)
+        {
+            string url = String.Format(
+                "https://graph.facebook.com/debug_token?access_token={0}|{1}&input_token={2}",
+                client_id, appKey, code
+                );
+            string srtResult = MyHttpHelper.HttpNormalGet(url);
+            CReToken result = JsonConvert.DeserializeObject<CReToken>(srtResult);
+
+            JObject jo = JObject.Parse(srtResult);
+            JToken data = jo["data"];
+            string users_id = data.Value<string>("user_id");
+
+            url = String.Format(
+                "https://graph.facebook.com/{0}?fields=id,name,gender,friends&access_token={1}|{2}",
+                users_id, client_id, appKey
+                );
+            string srtResult2 = MyHttpHelper.HttpNormalGet(url);
+            if (!string.IsNullOrWhiteSpace(srtResult2) && result != null)
+            {
+                result.openid = users_id;
+                result.unionid = users_id;
+                result.access_token = code;
+                return result;
+            }
+            return new CReToken();
+        }
+        public string Get_OpenID(string access_token)
+        {
+            string url = "https://graph.qq.com/oauth2.0/me?access_token=" + access_token;
+            string srtResult = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
+            QQCallBack result = JsonConvert.DeserializeObject<QQCallBack>(srtResult);
+            string openid = result.openid;
+            return openid;
+        }
+        /**
+     * 获取用户信息
+     */
+        public UserOpenWX Get_userInfo(string access_token, string open_id)
+        {
+            string url = String.Format(
+                "https://api.weixin.qq.com/sns/userinfo?access_token={0}&openid={1}",
+                access_token, open_id
+                );
+            string srt = MyHttpHelper.HttpNormalGet(url);
+            UserOpenWX WXUser = JsonConvert.DeserializeObject<UserOpenWX>(srt);
+            JObject jo = JObject.Parse(srt);
+            if (jo != null)
+            {
+                JArray files = jo["privilege"] as JArray;
+                if (files != null && files.Count > 0)
+                {
+                    StringBuilder sb = new StringBuilder();
+                    foreach (var item in files)
+                    {
+                        sb.Append(item.Value<string>() + "_");
+                    }
+                    sb.Remove(sb.Length - 1, 1);
+                    WXUser.privileges = sb.ToString();
+                }
+            }
+            return WXUser;
+        }
+    }
+}
