@@ -31,7 +31,7 @@ namespace YInfo
                 dicPara.Add("client_version", CMethod.versionAndType);
                 dicPara.Add("os_version", System.Environment.OSVersion.ToString());
 
-                string address = "https://reports.example/report/commonreport";
+                string address = args.Length > 0 ? args[0] : "https://reports.example/report/commonreport";
                 string postJson = GetJsonParams(dicPara);
 
                 string result = HttpPostJsonAndHeader(address, postJson, "");
