@@ -13,7 +13,6 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using Newtonsoft.Json.Linq;
 using LorroRix.Model;
-using LorroRix.Services;
 using LorroRix.View;
 using NPOI.SS.Formula.Functions;
 using Newtonsoft.Json;

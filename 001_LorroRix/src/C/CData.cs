@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using LorroRix.Common;
 using LorroRix.Helper;
 using LorroRix.Model;
-using LorroRix.Win;
-using LorroRix.Windows;
 
 namespace LorroRix.C
 {

@@ -4,8 +4,6 @@ using Qiniu.Util;
 using System;
 using System.IO;
 using LorroRix.Helper;
-using LorroRix.Win;
-using LorroRix.Windows;
 
 namespace LorroRix.C
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Timers;
-using CyreDex;
 using LorroRix.EnumClass;
 using System.Windows.Threading;
 #endregion

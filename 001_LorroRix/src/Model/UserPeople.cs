@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CyreDex;
 using LorroRix.EnumClass;
 using System.Windows.Controls;
 using LorroRix.Helper;

@@ -9,7 +9,6 @@ using System.Windows.Documents.Serialization;
 using System.Windows.Xps;
 using System.Windows.Ink;
 using Newtonsoft.Json;
-using CCWin.SkinControl;
 using System.Threading;
 using LorroRix.Model;
 using NPOI.HPSF;

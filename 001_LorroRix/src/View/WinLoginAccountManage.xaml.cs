@@ -1,4 +1,3 @@
-using CCWin.SkinControl;
 using System;
 using System.Linq;
 using System.Windows;

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using System.Collections.Generic;
 using LorroRix.Model;
 using LorroRix.EnumClass;
-using LorroRix.FileOperate;
 using LorroRix.ViewCtrl;
 using LorroRix.Base;
 

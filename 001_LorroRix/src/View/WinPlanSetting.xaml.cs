@@ -1,5 +1,4 @@
 using NPOI.XSSF.Util;
-using OtherPro.OtherClass;
 using OtherPro.ViewCtr;
 using System;
 using System.Collections.Generic;
