@@ -428,7 +428,7 @@ namespace LorroRix
         //判断是否需要检测更新
         public bool GetIsNeedUpdate(ref string urlFile)
         {
-            string[] urlGetFileAgain = new string[] { "http://updates.example/updateJson.txt" };
+            string[] urlGetFileAgain = new string[] { CState.ini.IniReadValue(CString.iniSection, "UrlUpdate", "http://updates.example/updateJson.txt") };
             for (int i = 0; i < urlGetFileAgain.Length; i++)
             {
                 string url = urlGetFileAgain[i];

@@ -314,7 +314,7 @@ namespace LorroRix
 
         public bool GetIsNeedUpdate(ref string urlFile)
         {
-            string[] urls = new string[1] { "http://pic.update-host.example/updateJson.txt" };
+            string[] urls = new string[1] { CState.ini.IniReadValue(CString.iniSection, "UrlUpdate", "http://pic.update-host.example/updateJson.txt") };
             var bRet = false;
 
             for (int i = 0; i < urls.Length; i++)

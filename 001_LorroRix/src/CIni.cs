@@ -68,6 +68,15 @@ namespace LorroRix
         }
 
         /// <summary>
+        /// The value, or def when the key is missing or empty.
+        /// </summary>
+        public string IniReadValue(string section, string key, string def)
+        {
+            string value = IniReadValue(section, key);
+            return value == "" ? def : value;
+        }
+
+        /// <summary>
         /// The value as a number, or def when the key is missing or not a number.
         /// </summary>
         public int IniReadInt(string section, string key, int def)

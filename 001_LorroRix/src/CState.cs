@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
+using LorroRix.Base;
 using LorroRix.Model;
 
 namespace LorroRix
@@ -14,6 +15,12 @@ namespace LorroRix
     static class CState
     {
         public static bool isTest = false;
+        public static bool isDebug = false;
+
+        /// <summary>
+        /// Set by frmStart when it starts: the hub that holds the loaded data and the windows.
+        /// </summary>
+        public static frmStart fStart;
 
         public static CLanguage clan = new CLanguage();
         public static CIni ini = new CIni("Set.ini");
@@ -24,6 +31,28 @@ namespace LorroRix
         /// </summary>
         public static UserOpenShare userShare = new UserOpenShare(false);
         public static long UidNull = 0;
+        public static string RealIp = "";
+
+        /// <summary>
+        /// Whether the service is to be used: a user is signed in.
+        /// </summary>
+        public static bool isValid()
+        {
+            return userShare.myUid != UidNull;
+        }
+
+        /// <summary>
+        /// A debugger is attached, so store errors are shown.
+        /// </summary>
+        public static bool IsAttached
+        {
+            get { return System.Diagnostics.Debugger.IsAttached; }
+        }
+
+        /// <summary>
+        /// What the settings and recharge windows bind to.
+        /// </summary>
+        public static FrmViewModel frmViewModelEntity = new FrmViewModel();
 
         /// <summary>
         /// A time that was never set.
@@ -43,6 +72,12 @@ namespace LorroRix
         /// <summary>
         /// A board rule's default list states: pending items ("1") only.
         /// </summary>
+        /// <summary>
+        /// The tag ids of a board rule that stand for "every tag" and "no tag".
+        /// </summary>
+        public static string allTag = "all";
+        public static string noTag = "notag";
+
         public static List<string> contain_listDefault
         {
             get { return new List<string>() { "1" }; }
@@ -67,6 +102,62 @@ namespace LorroRix
         public static Thickness EclipsePadding
         {
             get { return new Thickness(0, 2 * (fontMargin - 1), 0, 0); }
+        }
+
+        public static Brush CvtBmpToBsh(System.Drawing.Bitmap bitmap)
+        {
+            return myCheckBox.CvtBmpToBsh(bitmap);
+        }
+
+        /// <summary>
+        /// A stored colour text such as "#FF000000"; text that is no colour gives black.
+        /// </summary>
+        public static Color CvtStr2Color(string str)
+        {
+            try
+            {
+                return (Color)ColorConverter.ConvertFromString(str);
+            }
+            catch (Exception)
+            {
+                return Colors.Black;
+            }
+        }
+    }
+
+    class FrmViewModel : NotificationObject
+    {
+        private int _mVipDays;
+        public int mVipDays
+        {
+            get { return _mVipDays; }
+            set
+            {
+                _mVipDays = value;
+                RaisePropertyChanged("mVipDays");
+            }
+        }
+
+        private string _mTxtRechargeAmountInfo;
+        public string mTxtRechargeAmountInfo
+        {
+            get { return _mTxtRechargeAmountInfo; }
+            set
+            {
+                _mTxtRechargeAmountInfo = value;
+                RaisePropertyChanged("mTxtRechargeAmountInfo");
+            }
+        }
+
+        private string _mRechargeTip;
+        public string mRechargeTip
+        {
+            get { return _mRechargeTip; }
+            set
+            {
+                _mRechargeTip = value;
+                RaisePropertyChanged("mRechargeTip");
+            }
         }
     }
 }

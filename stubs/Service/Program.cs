@@ -1,6 +1,6 @@
-// Stand-in for the report service and, later, the app service that the two programs call.
-// It listens on the loopback address and port given on its command line, keeps what it is sent
-// in memory and answers as the programs expect. Nothing is kept after it stops.
+// Stand-in for the report service and the app service that the two programs call. It listens on
+// the loopback address and port given on its command line, keeps what it is sent in memory and
+// answers as the programs expect. Nothing is kept after it stops.
 using System.Net;
 using System.Text;
 
@@ -12,11 +12,15 @@ namespace StubService
         public Dictionary<string, string> Headers = new Dictionary<string, string>();
     }
 
-    public class Service : IDisposable
+    public partial class Service : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         public readonly List<Report> Reports = new List<Report>();
         public string BaseUrl { get; }
+        /// <summary>
+        /// The update file served at .../updateJson.txt, when one is given.
+        /// </summary>
+        public string UpdateFile { get; set; }
 
         public Service(string host, int port)
         {
@@ -54,7 +58,19 @@ namespace StubService
                 Answer(ctx, 200, "OK");
                 return;
             }
-            Answer(ctx, 404, "not found");
+            if (path.EndsWith("/updateJson.txt"))
+            {
+                if (UpdateFile == null) Answer(ctx, 404, "not found");
+                else Answer(ctx, 200, File.ReadAllText(UpdateFile));
+                return;
+            }
+            string answer;
+            lock (users)
+                answer = ctx.Request.QueryString["sign"] != null
+                    ? HandleForm(path, ctx.Request.Url.Query)
+                    : HandleJson(path, body, ctx.Request.Headers["X-Dalsara-Authorization"]);
+            if (answer == null) Answer(ctx, 404, "not found");
+            else Answer(ctx, 200, answer);
         }
 
         static void Answer(HttpListenerContext ctx, int status, string text)
@@ -71,10 +87,11 @@ namespace StubService
 
     public static class Program
     {
-        // Service HOST PORT, e.g. Service 127.0.0.1 8080
+        // Service HOST PORT [UPDATE-FILE], e.g. Service 127.0.0.1 8080
         public static void Main(string[] args)
         {
             using var service = new Service(args.Length > 0 ? args[0] : "127.0.0.1", args.Length > 1 ? int.Parse(args[1]) : 8080);
+            if (args.Length > 2) service.UpdateFile = args[2];
             Console.WriteLine("listening on " + service.BaseUrl);
             Thread.Sleep(Timeout.Infinite);
         }

@@ -84,6 +84,14 @@ namespace LorroRix.EnumClass
         authorityErr = 401
     }
 
+    /// <summary>
+    /// A task's state as the v1 service sends it.
+    /// </summary>
+    enum EListStatus
+    {
+        hasDone = 1,
+    }
+
     enum RetState
     {
         OK = 0,
