@@ -132,7 +132,8 @@ namespace Tests
         {
             var dt = new DateTime(2024, 1, 5, 13, 45, 30);
             Assert.Equal("2024-01-05 13:45:30", TimeCov.ToDateTimeStr(dt, true));
-            Assert.Equal("2024-01-05 13:45", TimeCov.ToDateTimeStr(dt));
+            Assert.Equal("2024-01-05 13:45:30", TimeCov.ToDateTimeStr(dt));
+            Assert.Equal("2024-01-05 13:45", TimeCov.ToDateTimeStr(dt, false));
             Assert.Equal("2024-01-05 13:45:30", TimeCov.ToDateTimeStr((DateTime?)dt, true));
             Assert.Equal("", TimeCov.ToDateTimeStr((DateTime?)null, true));
             Assert.Equal(dt, TimeCov.ToDateTime("2024-01-05 13:45:30"));

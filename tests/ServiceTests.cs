@@ -211,7 +211,7 @@ namespace Tests
             Assert.Equal(" uid=12345678901 ", CDBNew.GetPair("uid", 12345678901L));
             Assert.Equal(" Hide=1 ", CDBNew.GetPair("Hide", true));
             Assert.Equal(" done_time=NULL ", CDBNew.GetPair("done_time", (DateTime?)null));
-            Assert.Equal(" done_time=#2024-01-05 13:45# ", CDBNew.GetPair("done_time", (DateTime?)new DateTime(2024, 1, 5, 13, 45, 30)));
+            Assert.Equal(" done_time=#2024-01-05 13:45:30# ", CDBNew.GetPair("done_time", (DateTime?)new DateTime(2024, 1, 5, 13, 45, 30)));
         }
 
         [Fact]
@@ -225,6 +225,20 @@ namespace Tests
             Assert.Equal(new List<string> { "1", "2" }, rule.contain_list);
             board.board_filter_rule = "not json";
             Assert.Empty(board.board_filter_rule_TagList.contain_tag);
+        }
+
+        [Fact]
+        public void ABoardsRuleChoosesTasksByTag()
+        {
+            ModelList Task(params string[] tags) => new ModelList { tag_list = tags.ToList() };
+            var rule = new Cboard_filter_rule(new List<string> { "t1", CState.noTag }, CState.contain_listDefault);
+            Assert.True(rule.IsMatch(Task("t2", "t1")));
+            Assert.True(rule.IsMatch(Task()));
+            Assert.False(rule.IsMatch(Task("t2")));
+            rule.except_tag = new List<string> { "t3" };
+            Assert.False(rule.IsMatch(Task("t1", "t3")));
+            Assert.True(new Cboard_filter_rule(new List<string> { CState.allTag }, null).IsMatch(Task("t2")));
+            Assert.False(new Cboard_filter_rule(new List<string> { "t1" }, null).IsMatch(Task()));
         }
     }
 }

@@ -25,6 +25,10 @@ namespace LorroRix
         public static CLanguage clan = new CLanguage();
         public static CIni ini = new CIni("Set.ini");
         public static CFormSetting cSetting = new CFormSetting();
+        /// <summary>
+        /// The fixed texts.
+        /// </summary>
+        public static CString cTipTxt = new CString();
 
         /// <summary>
         /// The signed-in user; uid UidNull is the guest.

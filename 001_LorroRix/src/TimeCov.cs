@@ -8,9 +8,9 @@ namespace LorroRix
     class TimeCov
     {
         /// <summary>
-        /// "yyyy-MM-dd HH:mm:ss" with isSecond, else "yyyy-MM-dd HH:mm".
+        /// "yyyy-MM-dd HH:mm:ss", or without the seconds when isSecond is false.
         /// </summary>
-        public static string ToDateTimeStr(DateTime dt, bool isSecond = false)
+        public static string ToDateTimeStr(DateTime dt, bool isSecond = true)
         {
             return dt.ToString(isSecond ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd HH:mm");
         }
@@ -18,7 +18,7 @@ namespace LorroRix
         /// <summary>
         /// A missing time gives an empty string.
         /// </summary>
-        public static string ToDateTimeStr(DateTime? dt, bool isSecond = false)
+        public static string ToDateTimeStr(DateTime? dt, bool isSecond = true)
         {
             return dt.HasValue ? ToDateTimeStr(dt.Value, isSecond) : "";
         }

@@ -9,7 +9,7 @@ using System.Windows.Media;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using HotKey;
+using static LorroRix.HotKey;
 using NPOI.HSSF.Util;
 
 using Microsoft.Win32;

@@ -4,8 +4,11 @@ using System.ComponentModel;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
+using System.Linq;
 using System.Windows.Threading;
+using LorroRix.EnumClass;
 using LorroRix.Model;
+using LorroRix.View;
 
 namespace LorroRix
 {
@@ -29,6 +32,13 @@ namespace LorroRix
         public Dictionary<string, List<DateTime>> dicPlanTaskEnd = new Dictionary<string, List<DateTime>>();
 
         /// <summary>
+        /// Each board's window, by board id.
+        /// </summary>
+        public Dictionary<string, WinMain> dicTodo = new Dictionary<string, WinMain>();
+        public WinPlanList wPlanList;
+        public WinBoardList wBoardList;
+
+        /// <summary>
         /// How often the background sync repeats.
         /// </summary>
         private DispatcherTimer timerSync = new DispatcherTimer() { Interval = TimeSpan.FromMinutes(5) };
@@ -45,6 +55,9 @@ namespace LorroRix
             CDB.GetUserInfoLocal();
             db.CreatePlanTask();
             LoadData();
+            if (!listBingObsBoard.Values.Any(b => b.state == 1))
+                CreateDefaultBoard();
+            RefreshWindows();
             timerSync.Tick += (s, e) => StartBwData(false, false);
             StartBwData(false, true);
 
@@ -87,21 +100,110 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// Syncs with the service in the background, then reloads the data. isRepeat keeps the
-        /// sync going every few minutes.
+        /// The board that a first start shows: every pending task.
+        /// </summary>
+        private void CreateDefaultBoard()
+        {
+            DateTime now = CMethod.GetDateTimeNow();
+            ModelBoard board = new ModelBoard() { uid = CState.userShare.myUid, board_id = CMethod.GetTimestampNewGuid("pc_board_"), board_name = "ToDo", state = 1, create_timeEx = now, modify_timeEx = now };
+            board.board_filter_rule_TagList = new Cboard_filter_rule(new List<string>() { CState.allTag }, CState.contain_listDefault);
+            db.CreateBoard(board);
+            dbNet.UpdateBoard(new ModelBoardObj() { item = board, status = EUpdateStatus.Create });
+            listBingObsBoard.Add(board.board_id, board);
+        }
+
+        /// <summary>
+        /// One window per board in use, each showing the loaded data; the lists refreshed.
+        /// </summary>
+        private void RefreshWindows()
+        {
+            foreach (string id in dicTodo.Keys.ToList())
+            {
+                ModelBoard board;
+                if (!listBingObsBoard.TryGetValue(id, out board) || board.state != 1)
+                {
+                    dicTodo[id].Close();
+                    dicTodo.Remove(id);
+                }
+                else if (!dicTodo[id].IsKeyboardFocusWithin)
+                    dicTodo[id].RefreshTodo(dicTodo[id].page);
+            }
+            foreach (ModelBoard board in listBingObsBoard.Values.Where(b => b.state == 1 && !dicTodo.ContainsKey(b.board_id)))
+            {
+                WinMain todo = new WinMain(board.board_id, false);
+                dicTodo.Add(board.board_id, todo);
+                todo.Show();
+            }
+            UpdateBoardHideValue();
+            if (wPlanList != null) wPlanList.RefreshBinding();
+            if (wBoardList != null) wBoardList.RefreshBinding();
+        }
+
+        public void RefreshMask()
+        {
+            foreach (WinMain todo in dicTodo.Values)
+                todo.RefreshMask();
+        }
+
+        /// <summary>
+        /// Marks the boards whose setting hides them.
+        /// </summary>
+        public void UpdateBoardHideValue()
+        {
+            foreach (ModelBoard board in listBingObsBoard.Values)
+            {
+                ModelBoardSetting s;
+                board.isHide = dicBoardSetting.TryGetValue(board.board_id, out s) && s.Hide ? 1 : 0;
+            }
+        }
+
+        /// <summary>
+        /// A new board's look from the saved choices: layer, skin, font, size, colour, spacing and
+        /// snapping.
+        /// </summary>
+        public ModelBoardSetting GetDefaultModelBoardSetting()
+        {
+            int fType = CState.ini.IniReadInt("Form", "fType", 2);
+            SolidColorBrush fontColor = CState.fontColor as SolidColorBrush;
+            return new ModelBoardSetting()
+            {
+                WinMode = CState.ini.IniReadInt("Form", "lType", 2),
+                Opacity = fType == (int)ETypeForm.Transparency ? 0.3 : fType == (int)ETypeForm.Simple ? 0.6 : 1,
+                BkgColor = fType == (int)ETypeForm.Note ? Color.FromRgb(255, 236, 140) : Colors.Black,
+                Font = CState.fontFamily.Source,
+                FontSize = (int)CState.fontSize,
+                FontInterval = CState.fontMargin,
+                FontColor = fontColor != null ? fontColor.Color : Colors.Black,
+                Sorption = CState.cSetting.sorption != 0,
+            };
+        }
+
+        /// <summary>
+        /// Syncs with the service in the background, then shows the data anew; isShowText tells
+        /// when it is done, isRepeat keeps the sync going every few minutes.
         /// </summary>
         public void StartBwData(bool isShowText, bool isRepeat)
         {
             if (isRepeat)
                 timerSync.Start();
             BackgroundWorker bw = new BackgroundWorker();
-            bw.DoWork += (s, e) => e.Result = dbNet.SyncData();
+            bw.DoWork += (s, e) => dbNet.SyncData();
             bw.RunWorkerCompleted += (s, e) =>
             {
-                if (e.Error == null && (bool)e.Result)
-                    LoadData();
+                LoadData();
+                RefreshWindows();
+                if (isShowText)
+                    ShowText(CState.cTipTxt.txtSyncDone);
             };
             bw.RunWorkerAsync();
+        }
+
+        /// <summary>
+        /// A message to the user that does not wait for an answer.
+        /// </summary>
+        public void ShowText(string text)
+        {
+            new WinMessage(text).Show();
         }
 
         /// <summary>

@@ -92,6 +92,32 @@ namespace LorroRix.EnumClass
         hasDone = 1,
     }
 
+    /// <summary>
+    /// A plan's rule: every day, chosen weekdays, chosen days of the month, a day of the year
+    /// (solar or lunar). Stored as plan_type.
+    /// </summary>
+    enum EPlanType
+    {
+        Day = 1,
+        Week = 2,
+        Month = 3,
+        Year = 4,
+        Year2 = 5,
+    }
+
+    /// <summary>
+    /// The state of a plan, board or tag: 1 in use, 2 deleted.
+    /// </summary>
+    enum EMarkdownState
+    {
+        Normal = 1,
+    }
+
+    enum EPlan
+    {
+        Del = 2,
+    }
+
     enum RetState
     {
         OK = 0,

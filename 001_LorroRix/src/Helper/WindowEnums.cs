@@ -1,3 +1,5 @@
+using System;
+
 namespace LorroRix.Helper
 {
     /// <summary>
@@ -25,5 +27,26 @@ namespace LorroRix.Helper
         ZPOSITION_NORMAL = 0,
         ZPOSITION_ONTOP = 1,
         ZPOSITION_ONTOPMOST = 2
+    }
+
+    /// <summary>
+    /// The hWndInsertAfter values of SetWindowPos.
+    /// </summary>
+    static class CStatus
+    {
+        public static readonly IntPtr HWND_BOTTOM = new IntPtr(1);
+        public static readonly IntPtr HWND_NOTOPMOST = new IntPtr(-2);
+    }
+
+    /// <summary>
+    /// The flags of SetWindowPos.
+    /// </summary>
+    static class UFlag
+    {
+        public const uint SWP_NOSIZE = 0x0001;
+        public const uint SWP_NOMOVE = 0x0002;
+        public const uint SWP_NOACTIVATE = 0x0010;
+        public const uint SWP_NOOWNERZORDER = 0x0200;
+        public const uint SWP_NOSENDCHANGING = 0x0400;
     }
 }

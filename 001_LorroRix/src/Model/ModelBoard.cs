@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace LorroRix.Model
 {
@@ -283,5 +284,17 @@ namespace LorroRix.Model
         /// 文章推荐的筛选规则,包含的列表
         /// </summary>
         public List<string> contain_list { get; set; }
+
+        /// <summary>
+        /// Whether the rule chooses the task by its tags: every tag, one of its tags, or "no tag"
+        /// for a task without tags; never a task with an excluded tag.
+        /// </summary>
+        public bool IsMatch(ModelList m)
+        {
+            if (except_tag != null && m.tag_list.Intersect(except_tag).Any())
+                return false;
+            return contain_tag.Contains(CState.allTag) || m.tag_list.Intersect(contain_tag).Any()
+                || (m.tag_list.Count == 0 && contain_tag.Contains(CState.noTag));
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace LorroRix.Model
         /// </summary>
         public int WinMode { get; set; }
         /// <summary>
-        /// 0 opaque to 1 clear.
+        /// The background's opacity, 1 opaque to 0 clear.
         /// </summary>
         public double Opacity { get; set; }
         public Color BkgColor { get; set; }

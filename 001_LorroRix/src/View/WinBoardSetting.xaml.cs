@@ -12,7 +12,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using LorroRix.Model;
 using LorroRix.ViewCtrl;
-using LorroRix.UDialog;
 using Qiniu.Util;
 using LorroRix.EnumClass;
 using System.Data;

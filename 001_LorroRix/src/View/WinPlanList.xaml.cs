@@ -237,7 +237,7 @@ namespace LorroRix.View
             catch (Exception) { }
 
             // New plans default to the daily type.
-            this.wChild = new WinPlanSetting(new ModelPlan() { plan_type = (int)EPlan_Type.Day });
+            this.wChild = new WinPlanSetting(new ModelPlan() { plan_type = (int)EPlanType.Day });
             this.wChild.Left = this.Left + this.Width + 2;
             this.wChild.Top = this.Top;
             this.wChild.Show();
@@ -250,7 +250,7 @@ namespace LorroRix.View
             this.tbFocus.Focus();
 
             uTextBoxWithIco uTBox = sender as uTextBoxWithIco;
-            ListBoxItem item = uTBox.GetParent<uTextBoxWithIco, ListBoxItem>();
+            ListBoxItem item = CMethodWin.GetParent<uTextBoxWithIco, ListBoxItem>(uTBox);
             if (item != null)
             {
                 ModelPlan model = item.Content as ModelPlan;
