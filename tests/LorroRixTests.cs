@@ -121,10 +121,40 @@ namespace Tests
         [Fact]
         public void FixedTextsFollowTheCulture()
         {
+            CState.ini.DelKey("language", "lanUsing");
             Home.UseCulture("zh-CN");
             Assert.Equal("登录", CState.clan.GetLanFromEnum(EMulLanguage.login));
             Home.UseCulture("zh-TW");
             Assert.Equal("Login", CState.clan.GetLanFromEnum(EMulLanguage.login));
+        }
+
+        [Fact]
+        public void TheLanguageChosenInSettingsDecidesTheTexts()
+        {
+            Home.UseCulture("en-US");
+            try
+            {
+                CState.clan.WriteLanUsing(0);
+                Assert.Equal("登录", CState.clan.GetLanFromEnum(EMulLanguage.login));
+                Home.UseCulture("zh-CN");
+                CState.clan.WriteLanUsing(1);
+                Assert.Equal("Login", CState.clan.GetLanFromEnum(EMulLanguage.login));
+            }
+            finally
+            {
+                CState.ini.DelKey("language", "lanUsing");
+            }
+        }
+
+        [Fact]
+        public void AShortcutIsWrittenAndReadBack()
+        {
+            string exe = Path.Combine(Directory.CreateTempSubdirectory().FullName, "LorroRix.exe");
+            File.WriteAllText(exe, "");
+            var shortcut = new CShortcut();
+            string link = shortcut.Write(exe, CString.ExeLnkName);
+            Assert.Equal(Path.Combine(Path.GetDirectoryName(exe), CString.ExeLnkName), link);
+            Assert.Equal(exe, shortcut.Read(link));
         }
 
         [Fact]

@@ -96,13 +96,16 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// Only the exact culture name "zh-CN" selects Chinese (index 0). Any other name, including
-        /// other Chinese cultures such as "zh-TW", falls through to index 1. The value comes from
-        /// the current thread's CurrentCulture, so a thread with a different culture can get
+        /// The language chosen in settings (lanUsing), once one is chosen. Until then only the
+        /// exact culture name "zh-CN" selects Chinese (index 0). Any other name, including other
+        /// Chinese cultures such as "zh-TW", falls through to index 1. The value comes from the
+        /// current thread's CurrentCulture, so a thread with a different culture can get
         /// different text.
         /// </summary>
         public int GetLanUsingIndex()
         {
+            int lanUsing = CState.ini.IniReadInt("language", "lanUsing", -1);
+            if (lanUsing >= 0) return lanUsing;
             string strlocal = Thread.CurrentThread.CurrentCulture.Name;
             if (strlocal == "zh-CN")
                 return 0;
@@ -137,8 +140,7 @@ namespace LorroRix
         public string GetLanFromEnum(EMulLanguage e)
         {
             string strTxt = "";
-            // Computed once per call, so both branches below follow the culture of the calling
-            // thread.
+            // Computed once per call, so both branches below follow the same language.
             bool isChinese = GetLanUsingIndex() == 0;
             switch (e)
             {

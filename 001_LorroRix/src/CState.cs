@@ -34,6 +34,20 @@ namespace LorroRix
         /// The signed-in user; uid UidNull is the guest.
         /// </summary>
         public static UserOpenShare userShare = new UserOpenShare(false);
+        /// <summary>
+        /// The provider account being bound to the signed-in user.
+        /// </summary>
+        public static UserOpenShare userShareForBinding = new UserOpenShare(false);
+        /// <summary>
+        /// Whether the program starts with Windows.
+        /// </summary>
+        public static bool is_start_up = false;
+
+        /// <summary>
+        /// The global hotkey: its modifiers and its key, set at start by frmStart.
+        /// </summary>
+        public static List<HotKey.KeyFlags> listKeySys;
+        public static List<System.Windows.Forms.Keys> listKeyUser;
         public static long UidNull = 0;
         public static string RealIp = "";
 

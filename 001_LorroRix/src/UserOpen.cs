@@ -26,6 +26,15 @@ namespace LorroRix
     /// </summary>
     public class UserOpenQQ
     {
+        public string nickname { get; set; }
+        /// <summary>
+        /// "男" or "女".
+        /// </summary>
+        public string gender { get; set; }
+        /// <summary>
+        /// The 100x100 head image.
+        /// </summary>
+        public string figureurl_qq_2 { get; set; }
         public string province { get; set; }
         public string city { get; set; }
     }

@@ -29,13 +29,14 @@ namespace LorroRix
             CloseGrid.Background = CState.CvtBmpToBsh(Properties.Resources.NClose_Setting);
             gridCode.Background = CState.CvtBmpToBsh(Properties.Resources.barcode);
             tbTitle.Text = CState.clan.GetLanFromEnum(EMulLanguage.tipActivityTitle);
+            tbCopy.Text = "UID: " + CState.userShare.myUid;
         }
 
         private void tbCopy_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             try
             {
-                System.Windows.Clipboard.SetText("");
+                System.Windows.Clipboard.SetText(CState.userShare.myUid.ToString());
             }
             catch (Exception) { }
 

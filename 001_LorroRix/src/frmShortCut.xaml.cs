@@ -7,7 +7,7 @@ using LorroRix.Helper;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using Newtonsoft.Json;
-using HotKey;
+using static LorroRix.HotKey;
 using Keys = System.Windows.Forms.Keys;
 namespace LorroRix
 {
@@ -16,12 +16,12 @@ namespace LorroRix
         //全局快捷键
         List<KeyFlags> listKeySys = new List<KeyFlags>();
         List<Keys> listKeyUser = new List<Keys>();
-        public frmMain f = null;
+        public frmStart f = null;
         public frmShortCut()
         {
             InitializeComponent();
         }
-        public frmShortCut(frmMain _f)
+        public frmShortCut(frmStart _f)
         {
             InitializeComponent();
             f = _f;

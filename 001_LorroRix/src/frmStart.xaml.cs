@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using System.Windows;
-using System.Windows.Media;
 using System.Linq;
+using System.Windows;
+using System.Windows.Interop;
+using System.Windows.Media;
 using System.Windows.Threading;
 using LorroRix.EnumClass;
 using LorroRix.Model;
@@ -37,6 +38,12 @@ namespace LorroRix
         public Dictionary<string, WinMain> dicTodo = new Dictionary<string, WinMain>();
         public WinPlanList wPlanList;
         public WinBoardList wBoardList;
+        public frmSetting wSetting;
+
+        /// <summary>
+        /// The global hotkey, which shows or hides all boards.
+        /// </summary>
+        public HotKey hotKey = new HotKey();
 
         /// <summary>
         /// How often the background sync repeats.
@@ -49,6 +56,9 @@ namespace LorroRix
             CState.fStart = this;
             CState.clan.WriteIniNew();
             ReadSetting();
+            new WindowInteropHelper(this).EnsureHandle();
+            hotKey.OnHotKey += ShowHideBoards;
+            SwitchHotKey(CState.listKeySys, CState.listKeyUser);
 
             CDB.checkField();
             db.ChangeDataAndCreateTable();
@@ -85,6 +95,165 @@ namespace LorroRix
             }
             CState.fontMargin = CState.ini.IniReadInt(CString.iniSection, CString.iniMargin, 1);
             CState.cSetting.sorption = CState.ini.IniReadInt(CString.iniSection, CString.iniSorption, 0);
+            int flags = CState.ini.IniReadInt(CString.iniSection, CString.iniHotkey1, 0);
+            CState.listKeySys = Enum.GetValues(typeof(HotKey.KeyFlags)).Cast<HotKey.KeyFlags>().Where(f => f != HotKey.KeyFlags.None && (flags & (int)f) != 0).ToList();
+            int key = CState.ini.IniReadInt(CString.iniSection, CString.iniHotkey2, 0);
+            CState.listKeyUser = key == 0 ? new List<System.Windows.Forms.Keys>() : new List<System.Windows.Forms.Keys>() { (System.Windows.Forms.Keys)key };
+        }
+
+        /// <summary>
+        /// Registers the hotkey, keeps it in CState and saves it.
+        /// </summary>
+        public void SwitchHotKey(List<HotKey.KeyFlags> listKeySys, List<System.Windows.Forms.Keys> listKeyUser)
+        {
+            hotKey.UnHotKey();
+            hotKey.dicError.Clear();
+            CState.listKeySys = new List<HotKey.KeyFlags>(listKeySys);
+            CState.listKeyUser = new List<System.Windows.Forms.Keys>(listKeyUser);
+            int flags = listKeySys.Aggregate(0, (a, f) => a | (int)f);
+            CState.ini.IniWriteInt(CString.iniSection, CString.iniHotkey1, flags);
+            CState.ini.IniWriteInt(CString.iniSection, CString.iniHotkey2, listKeyUser.Count > 0 ? (int)listKeyUser[0] : 0);
+            if (listKeyUser.Count > 0)
+                hotKey.RegisterHotKey(this, (HotKey.KeyFlags)flags, listKeyUser[0]);
+        }
+
+        /// <summary>
+        /// The hotkey's work: hides every board, or shows them again, but those whose setting
+        /// hides them.
+        /// </summary>
+        private void ShowHideBoards()
+        {
+            bool anyVisible = dicTodo.Values.Any(w => w.IsVisible);
+            foreach (var kv in dicTodo)
+            {
+                ModelBoardSetting s;
+                bool hidden = dicBoardSetting.TryGetValue(kv.Key, out s) && s.Hide;
+                kv.Value.Visibility = anyVisible || hidden ? Visibility.Hidden : Visibility.Visible;
+            }
+        }
+
+        /// <summary>
+        /// The layer chosen in settings, for every board and new ones.
+        /// </summary>
+        public void SetFormStyle(ETypeLayer layer)
+        {
+            CState.ini.IniWriteInt("Form", "lType", (int)layer);
+            ApplyToBoards(s => s.WinMode = (int)layer);
+        }
+
+        /// <summary>
+        /// The skin chosen in settings, for every board and new ones.
+        /// </summary>
+        public void SetFormStyle(ETypeForm form)
+        {
+            CState.ini.IniWriteInt("Form", "fType", (int)form);
+            ModelBoardSetting d = GetDefaultModelBoardSetting();
+            ApplyToBoards(s =>
+            {
+                s.Opacity = d.Opacity;
+                s.BkgColor = d.BkgColor;
+            });
+        }
+
+        /// <summary>
+        /// The font, size and colour in CState, for every board and new ones.
+        /// </summary>
+        public void SetFontRefresh()
+        {
+            CState.ini.IniWriteValue(CString.iniSection, CString.iniFont, CState.fontFamily.Source);
+            CState.ini.IniWriteInt(CString.iniSection, CString.iniFontSize, (int)CState.fontSize);
+            CState.ini.IniWriteValue(CString.iniSection, CString.iniFontColor, CState.fontColor.ToString());
+            ModelBoardSetting d = GetDefaultModelBoardSetting();
+            ApplyToBoards(s =>
+            {
+                s.Font = d.Font;
+                s.FontSize = d.FontSize;
+                s.FontColor = d.FontColor;
+            });
+        }
+
+        public void SetMargin(int margin)
+        {
+            CState.fontMargin = margin;
+            CState.ini.IniWriteInt(CString.iniSection, CString.iniMargin, margin);
+            ApplyToBoards(s => s.FontInterval = margin);
+        }
+
+        /// <summary>
+        /// A choice of the settings window applied to every board's look, and kept.
+        /// </summary>
+        private void ApplyToBoards(Action<ModelBoardSetting> change)
+        {
+            foreach (var kv in dicTodo)
+            {
+                ModelBoardSetting s;
+                bool saved = dicBoardSetting.TryGetValue(kv.Key, out s);
+                if (!saved)
+                {
+                    s = GetDefaultModelBoardSetting();
+                    s.board_id = kv.Key;
+                    dicBoardSetting.Add(kv.Key, s);
+                }
+                change(s);
+                if (saved)
+                    db.ModifyBoardSet(s);
+                else
+                    db.CreateBoardSet(s);
+                kv.Value.SetWinStyle(s);
+            }
+        }
+
+        /// <summary>
+        /// The background sync repeats only while a user is signed in.
+        /// </summary>
+        public void SetStateLoginOrNot(bool isLogin)
+        {
+            if (isLogin)
+                timerSync.Start();
+            else
+                timerSync.Stop();
+        }
+
+        public void SetAutoRun(bool isAutoRun)
+        {
+            CRegistry.SetAutoRunNew(System.Windows.Forms.Application.ExecutablePath, isAutoRun);
+            CState.is_start_up = isAutoRun;
+        }
+
+        /// <summary>
+        /// After a sign-in: the guest's data handed to the user when isChangeUid, then the sync.
+        /// </summary>
+        public void StartBwTodo(bool isChangeUid)
+        {
+            if (isChangeUid)
+                db.ChangeUid();
+            StartBwData(false, true);
+        }
+
+        public void ShowSetting()
+        {
+            if (wSetting == null)
+                wSetting = new frmSetting(this);
+            wSetting.Show();
+            wSetting.Activate();
+        }
+
+        /// <summary>
+        /// The sign-in, or the account window when a user is signed in.
+        /// </summary>
+        public void ShowLogin()
+        {
+            if (CState.userShare.myUid == CState.UidNull)
+            {
+                if (new WinLogin().ShowDialog() == true)
+                    StartBwTodo(false);
+            }
+            else
+            {
+                WinLoginAccountManage account = new WinLoginAccountManage();
+                account.IniUI(0);
+                account.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -233,6 +402,7 @@ namespace LorroRix
             CState.frmViewModelEntity.mVipDays = 0;
             CDB.SetUserInfo(CState.userShare);
             LoadData();
+            RefreshWindows();
             return true;
         }
     }

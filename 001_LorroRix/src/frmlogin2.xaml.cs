@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Windows.Controls;
 using Newtonsoft.Json;
-using Qiniu.RS.Model;
 using LorroRix.Model;
 
 namespace LorroRix

@@ -133,6 +133,8 @@ namespace LorroRix
             CState.userShare.mail = tboxMail.Text;
             CState.userShare.pwd = pboxPwd.Password;
             CState.userShare.open_type = "mail";
+            CState.userShare.eTypeLogin = ETypeLoginNew.mail;
+            CState.userShare.mlogin = new Model.DataLogin() { mail = tboxMail.Text, passwd = CMethod.GetMD5(pboxPwd.Password) };
             LoginEnd();
         }
 

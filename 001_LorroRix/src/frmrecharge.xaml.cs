@@ -17,7 +17,7 @@ namespace LorroRix
     /// </summary>
     public partial class frmRecharge : Window
     {
-        private myCheckButton[] myCheckButtonArr = null;
+        private ViewCtrl.uPrice[] myCheckButtonArr = null;
 
         /// <summary>
         /// Builds one plan button per product before the window loads, and selects the first one,
@@ -75,13 +75,13 @@ namespace LorroRix
 
         private void CreateCheckButtonList(List<ProductItem> dic)
         {
-            myCheckButtonArr = new myCheckButton[dic.Count];
+            myCheckButtonArr = new ViewCtrl.uPrice[dic.Count];
             int n = 0;
             int offLeft = 33;
             int offTop = 130;
             foreach (var item in dic)
             {
-                myCheckButton btn = new myCheckButton();
+                ViewCtrl.uPrice btn = new ViewCtrl.uPrice();
                 btn.Width = 280;
                 btn.Height= 60;
                 btn.Text = item.product_name;
@@ -95,6 +95,7 @@ namespace LorroRix
                 btn.Price = item.amount != item.amount_ori ? (item.amount_ori/ 100.0).ToString("0.00") : "" ;
                 btn.RealPrice = (item.amount / 100.0).ToString("0.00");
                 btn.Tag = item;
+                btn.IsLimitedPur = item.is_discount == 1;
                 Canvas.SetLeft(btn, offLeft);
                 // Buttons are stacked 77 pixels apart from top 130, so the third one sits at 284.
                 int top = offTop + n * 77;
@@ -126,7 +127,7 @@ namespace LorroRix
         /// Every selection requests a new order from the server, so clicking a plan again issues
         /// another request.
         /// </summary>
-        private void myCheckButtonClick(ProductItem item, myCheckButton btn)
+        private void myCheckButtonClick(ProductItem item, ViewCtrl.uPrice btn)
         {
             foreach (var btnSub in myCheckButtonArr)
             {

@@ -24,7 +24,7 @@ namespace LorroRix
     /// </summary>
     public partial class frmSetting : Window
     {
-        private frmMain frmMainPara = null;
+        private frmStart frmMainPara = null;
 
         Brush b;
         ImageSource bbkg;
@@ -35,13 +35,13 @@ namespace LorroRix
         /// A myUid of 0 means no user is logged in. The VIP days and the activity status are
         /// fetched from the network while the window is being built.
         /// </summary>
-        public frmSetting(frmMain frmMain)
+        public frmSetting(frmStart frmStart)
         {
             this.InitializeComponent();
             this.DataContext = CState.frmViewModelEntity;
             Ini();
             IniTip();
-            frmMainPara = frmMain;
+            frmMainPara = frmStart;
             if (CState.userShare.myUid != 0)
             {
                 this.UserTb.Text = CState.userShare.nickname;
@@ -67,9 +67,9 @@ namespace LorroRix
         /// Lets an existing settings window be reused with a replacement main window. The VIP days
         /// and the activity banner are not fetched again here.
         /// </summary>
-        public void SetNewFrmMain(frmMain frmMain)
+        public void SetNewFrmMain(frmStart frmStart)
         {
-            frmMainPara = frmMain;
+            frmMainPara = frmStart;
             this.DataContext = CState.frmViewModelEntity;
             if (CState.userShare.myUid != 0)
             {
@@ -825,13 +825,13 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// Clears the reference held on frmMain, so that a new settings window is created the next
+        /// Clears the reference held on frmStart, so that a new settings window is created the next
         /// time it is needed.
         /// </summary>
         private void Window_Closed(object sender, EventArgs e)
         {
 
-            frmMain.frmSetting = null;
+            frmMainPara.wSetting = null;
         }
 
         /// <summary>

@@ -111,11 +111,10 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// Checking flips on the press of the left button, not on its release.
+        /// The windows that hold the box set IsChecked themselves, so a press changes nothing here.
         /// </summary>
         private void UserControl_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            IsChecked = !IsChecked;
         }
         /// <summary>
         /// Only the left margin is set. Top, right and bottom are reset to 0.

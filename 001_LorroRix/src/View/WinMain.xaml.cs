@@ -307,7 +307,7 @@ namespace LorroRix.View
         }
 
         /// <summary>
-        /// The menu: boards, plans, sync, exit.
+        /// The menu: boards, plans, settings, sign-in or account, sync, exit.
         /// </summary>
         private void tbMenu_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
@@ -327,6 +327,8 @@ namespace LorroRix.View
                 CState.fStart.wPlanList.Show();
                 CState.fStart.wPlanList.Activate();
             });
+            AddMenu(menu, CState.clan.GetLanFromEnum(EMulLanguage.tipSetting), 3, CState.fStart.ShowSetting);
+            AddMenu(menu, CState.userShare.myUid == CState.UidNull ? CState.clan.GetLanFromEnum(EMulLanguage.tiplogin) : CState.clan.GetLanFromEnum(EMulLanguage.txtAccountMang), -1, CState.fStart.ShowLogin);
             AddMenu(menu, CState.clan.GetLanFromEnum(EMulLanguage.tipRefresh), -1, () => CState.fStart.StartBwData(true, false));
             AddMenu(menu, CState.clan.GetLanFromEnum(EMulLanguage.ExistSoft), -1, () => Application.Current.Shutdown());
             menu.PlacementTarget = tbMenu;
