@@ -179,6 +179,19 @@ namespace Tests
             Assert.Equal(CMethod.GetMD5(""), new ModelList().checksum);
         }
 
+        [Fact]
+        public void CMethodMakesTimestampsIdsAndJsonLists()
+        {
+            Assert.Equal(1704464730, CMethod.GetTimeStamp(new DateTime(2024, 1, 5, 14, 25, 30, DateTimeKind.Utc)));
+            string id = CMethod.GetTimestampNewGuid("pc_list_");
+            Assert.Matches("^pc_list_[0-9]{10}[0-9a-f]{32}$", id);
+            Assert.NotEqual(id, CMethod.GetTimestampNewGuid("pc_list_"));
+            Assert.Equal("[\"a\",\"b'c\"]", CMethod.SerializeJson(new List<string> { "a", "b'c" }));
+            Assert.Equal(new List<string> { "a", "b'c" }, CMethod.DeserializeJson("[\"a\",\"b'c\"]"));
+            Assert.Empty(CMethod.DeserializeJson(""));
+            Assert.Empty(CMethod.DeserializeJson("not json"));
+        }
+
         static string Label(DateTime modified)
         {
             var item = new ModelList { modify_timeEx = modified };
