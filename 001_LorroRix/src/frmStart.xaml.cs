@@ -84,15 +84,7 @@ namespace LorroRix
             string font = CState.ini.IniReadValue(CString.iniSection, CString.iniFont);
             CState.fontFamily = new FontFamily(string.IsNullOrWhiteSpace(font) ? "Microsoft YaHei UI" : font);
             CState.fontSize = CState.ini.IniReadInt(CString.iniSection, CString.iniFontSize, 20);
-            string color = CState.ini.IniReadValue(CString.iniSection, CString.iniFontColor);
-            try
-            {
-                CState.fontColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString(color));
-            }
-            catch (Exception)
-            {
-                CState.fontColor = Brushes.White;
-            }
+            CState.fontColor = new SolidColorBrush(CState.CvtStr2Color(CState.ini.IniReadValue(CString.iniSection, CString.iniFontColor)));
             CState.fontMargin = CState.ini.IniReadInt(CString.iniSection, CString.iniMargin, 1);
             CState.cSetting.sorption = CState.ini.IniReadInt(CString.iniSection, CString.iniSorption, 0);
             int flags = CState.ini.IniReadInt(CString.iniSection, CString.iniHotkey1, 0);
