@@ -25,9 +25,34 @@ namespace LorroRix
             get { return Path.Combine(CMethod.GetDocumentPath(), fileName); }
         }
 
+        /// <summary>
+        /// The file as last read, kept while its path, time and length stay the same: the texts
+        /// ask for the chosen language at every lookup.
+        /// </summary>
+        private string cachePath;
+        private DateTime cacheTime;
+        private long cacheLength;
+        private List<string> cacheLines;
+
         private List<string> ReadLines()
         {
-            return File.Exists(FilePath) ? File.ReadAllLines(FilePath).ToList() : new List<string>();
+            FileInfo file = new FileInfo(FilePath);
+            if (!file.Exists)
+                return new List<string>();
+            if (cacheLines == null || cachePath != file.FullName || cacheTime != file.LastWriteTimeUtc || cacheLength != file.Length)
+            {
+                cacheLines = File.ReadAllLines(file.FullName).ToList();
+                cachePath = file.FullName;
+                cacheTime = file.LastWriteTimeUtc;
+                cacheLength = file.Length;
+            }
+            return new List<string>(cacheLines);
+        }
+
+        private void WriteLines(List<string> lines)
+        {
+            cacheLines = null;
+            File.WriteAllLines(FilePath, lines, Encoding.Unicode);
         }
 
         /// <summary>
@@ -100,7 +125,7 @@ namespace LorroRix
                 lines.Add("[" + section + "]");
                 lines.Add(line);
             }
-            File.WriteAllLines(FilePath, lines, Encoding.Unicode);
+            WriteLines(lines);
         }
 
         public void IniWriteInt(string section, string key, int value)
@@ -115,7 +140,7 @@ namespace LorroRix
             int i = Find(lines, section, key, out sectionEnd);
             if (i < 0) return;
             lines.RemoveAt(i);
-            File.WriteAllLines(FilePath, lines, Encoding.Unicode);
+            WriteLines(lines);
         }
     }
 }
