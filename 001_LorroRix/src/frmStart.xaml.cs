@@ -174,7 +174,7 @@ namespace LorroRix
         /// <summary>
         /// A choice of the settings window applied to every board's look, and kept.
         /// </summary>
-        private void ApplyToBoards(Action<ModelBoardSetting> change)
+        internal void ApplyToBoards(Action<ModelBoardSetting> change)
         {
             foreach (var kv in dicTodo)
             {

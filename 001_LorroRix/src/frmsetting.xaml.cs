@@ -500,6 +500,7 @@ namespace LorroRix
                 this.mychkSorption.IsChecked = !this.mychkSorption.IsChecked;
                 CState.cSetting.sorption = this.mychkSorption.IsChecked ? 1 : 0;
                 CState.ini.IniWriteInt(CString.iniSection,CString.iniSorption, CState.cSetting.sorption);
+                CState.fStart.ApplyToBoards(s => s.Sorption = this.mychkSorption.IsChecked);
             }
         }
 
