@@ -65,8 +65,6 @@ namespace LorroRix
             CDB.GetUserInfoLocal();
             db.CreatePlanTask();
             LoadData();
-            if (!listBingObsBoard.Values.Any(b => b.state == 1))
-                CreateDefaultBoard();
             RefreshWindows();
             timerSync.Tick += (s, e) => StartBwData(false, false);
             StartBwData(false, true);
@@ -274,10 +272,13 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// One window per board in use, each showing the loaded data; the lists refreshed.
+        /// One window per board in use, each showing the loaded data; the lists refreshed. With
+        /// no board in use (a first start, or a sign-out), the default board is made.
         /// </summary>
         private void RefreshWindows()
         {
+            if (!listBingObsBoard.Values.Any(b => b.state == 1))
+                CreateDefaultBoard();
             foreach (string id in dicTodo.Keys.ToList())
             {
                 ModelBoard board;
