@@ -247,13 +247,14 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// The tags, boards, plans, board settings and tasks of the local store.
+        /// The tags and plans in use, the boards, board settings and tasks of the local store.
         /// </summary>
         private void LoadData()
         {
             db.GetAllTag(out listBingObsTag);
+            listBingObsTag = listBingObsTag.Where(kv => kv.Value.state == 1).ToDictionary(kv => kv.Key, kv => kv.Value);
             db.GetAllBoard(out listBingObsBoard);
-            db.GetAllPlan(out listBingObsPlan);
+            ReLoadPlan();
             db.GetAllBoardSetting(out dicBoardSetting);
             db.GetAllModelList(out listBingObsList);
         }
@@ -379,6 +380,7 @@ namespace LorroRix
         public void ReLoadPlan()
         {
             db.GetAllPlan(out listBingObsPlan);
+            listBingObsPlan = listBingObsPlan.Where(kv => kv.Value.state == 1).ToDictionary(kv => kv.Key, kv => kv.Value);
         }
 
         /// <summary>
