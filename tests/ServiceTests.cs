@@ -5,6 +5,7 @@ using LorroRix.Helper;
 using LorroRix.Model;
 using Newtonsoft.Json.Linq;
 using StubService;
+using System.Reflection;
 using Xunit;
 
 namespace Tests
@@ -200,6 +201,16 @@ namespace Tests
             Assert.True(Due(4, today.ToString("MMdd")));
             Assert.False(Due(4, today.AddDays(1).ToString("MMdd") + ",315"));
             Assert.False(Due(4, today.ToString("MMdd"), today));
+        }
+
+        [Fact]
+        public void ATasksTextWithBracesIsSavedAsWritten()
+        {
+            MethodInfo insert = typeof(CDBV3).GetMethod("GetInsertSql", BindingFlags.NonPublic | BindingFlags.Instance);
+            var task = new ModelList { list_id = "l1", content = "a {0} {{b}} it's", tag_list = new List<string> { "{t}" } };
+            string sql = (string)insert.Invoke(new CDBV3(), new object[] { task });
+            Assert.Contains("'a {0} {{b}} it''s'", sql);
+            Assert.Contains("'[\"{t}\"]'", sql);
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace LorroRix
                     sbVal.AppendFormat(",");
                 }
                 sbKey.AppendFormat(kv.Key);
-                sbVal.AppendFormat(kv.Value);
+                sbVal.Append(kv.Value);
             }
             sbSql.AppendFormat("({0}) values ({1})", sbKey, sbVal);
             return CDB.HandleDB(sbSql.ToString(), true);
@@ -144,7 +144,7 @@ namespace LorroRix
                     sbVal.AppendFormat(",");
                 }
                 sbKey.AppendFormat(kv.Key);
-                sbVal.AppendFormat(kv.Value);
+                sbVal.Append(kv.Value);
             }
             sbSql.AppendFormat("({0}) values ({1})", sbKey, sbVal);
 
@@ -323,7 +323,7 @@ namespace LorroRix
                     sbVal.AppendFormat(",");
                 }
                 sbKey.AppendFormat(kv.Key);
-                sbVal.AppendFormat(kv.Value);
+                sbVal.Append(kv.Value);
             }
             sbSql.AppendFormat("({0}) values ({1})", sbKey, sbVal);
             return CDB.HandleDB(sbSql.ToString(), true);
@@ -433,7 +433,7 @@ namespace LorroRix
                     sbVal.AppendFormat(",");
                 }
                 sbKey.AppendFormat(kv.Key);
-                sbVal.AppendFormat(kv.Value);
+                sbVal.Append(kv.Value);
             }
             sbSql.AppendFormat("({0}) values ({1})", sbKey, sbVal);
             return sbSql.ToString();
@@ -520,7 +520,7 @@ namespace LorroRix
                         sbVal.AppendFormat(",");
                     }
                     sbKey.AppendFormat(kv.Key);
-                    sbVal.AppendFormat(kv.Value);
+                    sbVal.Append(kv.Value);
                 }
                 sbSql.AppendFormat("({0}) values ({1})", sbKey, sbVal);
                 // The user's previous row is deleted before the insert, keeping one order row per
