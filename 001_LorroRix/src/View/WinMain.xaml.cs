@@ -65,11 +65,12 @@ namespace LorroRix.View
         }
 
         /// <summary>
-        /// The board's layer, background, font and visibility.
+        /// The board's name, layer, background, font and visibility.
         /// </summary>
         public void SetWinStyle(ModelBoardSetting s)
         {
             setting = s;
+            tbTab1.Text = Board.board_name;
             bdBkg.Background = new SolidColorBrush(Color.FromArgb((byte)(Math.Max(0.01, s.Opacity) * 255), s.BkgColor.R, s.BkgColor.G, s.BkgColor.B));
             Foreground = new SolidColorBrush(s.FontColor);
             if (!string.IsNullOrWhiteSpace(s.Font))
@@ -164,6 +165,9 @@ namespace LorroRix.View
         private void tab_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             e.Handled = true;
+            // A task being typed is saved before the page is shown anew.
+            if (Keyboard.FocusedElement is TextBox && IsKeyboardFocusWithin)
+                Keyboard.ClearFocus();
             RefreshTodo(sender == tbTab1 ? 1 : 2);
         }
 
@@ -176,6 +180,14 @@ namespace LorroRix.View
                 Keyboard.ClearFocus();
             else if (page == 1)
                 AddItem();
+        }
+
+        /// <summary>
+        /// A click on the help mask adds nothing.
+        /// </summary>
+        private void uMask_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            e.Handled = true;
         }
 
         private void AddItem()
