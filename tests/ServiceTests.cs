@@ -101,6 +101,18 @@ namespace Tests
         }
 
         [Fact]
+        public void OnlyAUserWithVipDaysIsSynced()
+        {
+            RegisterAndSignIn("s@t.example");
+            CState.frmViewModelEntity.mVipDays = CDBNetV2.vip_days();
+            Assert.False(CDBNetV3.IsSyncPaid());
+            Assert.False(new CDBNetV3().SyncData());
+            service.GrantVipDays(CState.userShare.myUid, 30);
+            CState.frmViewModelEntity.mVipDays = CDBNetV2.vip_days();
+            Assert.True(CDBNetV3.IsSyncPaid());
+        }
+
+        [Fact]
         public void ActivityStatusGivesTheActivityText()
         {
             RegisterAndSignIn("i@j.example");

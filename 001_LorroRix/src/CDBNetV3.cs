@@ -221,6 +221,14 @@ namespace LorroRix
         }
 
         /// <summary>
+        /// The sync is the paid service: only a signed-in user with VIP days has it.
+        /// </summary>
+        public static bool IsSyncPaid()
+        {
+            return CState.isValid() && CState.frmViewModelEntity.mVipDays > 0;
+        }
+
+        /// <summary>
         /// The plans only, as the plan list refreshes them.
         /// </summary>
         public bool SyncPlan()
@@ -228,17 +236,17 @@ namespace LorroRix
             CDBV3 db = new CDBV3();
             Dictionary<string, ModelPlan> plans;
             db.GetAllPlan(out plans);
-            return CState.isValid() && Merge(EClass.plan, plans, db.CreatePlan, db.ModifyPlan);
+            return IsSyncPaid() && Merge(EClass.plan, plans, db.CreatePlan, db.ModifyPlan);
         }
 
         /// <summary>
         /// One pass of the sync: sends what is queued, then merges the service's tags, plans,
-        /// boards, tasks and board order with the local store. False when the service could not be
-        /// read.
+        /// boards, tasks and board order with the local store. False for a user without VIP days, or
+        /// when the service could not be read.
         /// </summary>
         public bool SyncData()
         {
-            if (!CState.isValid())
+            if (!IsSyncPaid())
                 return false;
             SendQueued();
             CDBV3 db = new CDBV3();

@@ -343,7 +343,7 @@ namespace LorroRix
 
         /// <summary>
         /// Syncs with the service in the background, then shows the data anew; isShowText tells
-        /// when it is done, isRepeat keeps the sync going every few minutes.
+        /// when it is done (or, to a user without VIP days, to buy the sync), isRepeat keeps the sync going every few minutes.
         /// </summary>
         public void StartBwData(bool isShowText, bool isRepeat)
         {
@@ -356,7 +356,7 @@ namespace LorroRix
                 LoadData();
                 RefreshWindows();
                 if (isShowText)
-                    ShowText(CState.cTipTxt.txtSyncDone);
+                    ShowText(CDBNetV3.IsSyncPaid() ? CState.cTipTxt.txtSyncDone : CState.clan.GetLanFromEnum(EMulLanguage.tipBuySync));
             };
             bw.RunWorkerAsync();
         }
