@@ -343,7 +343,8 @@ namespace LorroRix
 
         /// <summary>
         /// Syncs with the service in the background, then shows the data anew; isShowText tells
-        /// when it is done (or, to a user without VIP days, to buy the sync), isRepeat keeps the sync going every few minutes.
+        /// when it is done (or, to a user without VIP days, to buy the sync), isRepeat keeps the
+        /// sync going every few minutes.
         /// </summary>
         public void StartBwData(bool isShowText, bool isRepeat)
         {
