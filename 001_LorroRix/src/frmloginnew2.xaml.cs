@@ -367,9 +367,18 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// The window has no title bar, so pressing anywhere on it drags the window.
+        /// The window has no title bar, so pressing anywhere on it drags the window. DragMove
+        /// throws when the left button is no longer pressed, for example when this press opened a
+        /// provider's window that was then closed. The empty catch lets the press be ignored then.
         /// </summary>
-        private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e) { DragMove(); }
+        private void Window_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            try
+            {
+                DragMove();
+            }
+            catch (Exception) { }
+        }
 
         private void btnMouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
