@@ -233,10 +233,12 @@ namespace LorroRix
         /// </summary>
         public bool SyncPlan()
         {
+            if (!IsSyncPaid())
+                return false;
             CDBV3 db = new CDBV3();
             Dictionary<string, ModelPlan> plans;
             db.GetAllPlan(out plans);
-            return IsSyncPaid() && Merge(EClass.plan, plans, db.CreatePlan, db.ModifyPlan);
+            return Merge(EClass.plan, plans, db.CreatePlan, db.ModifyPlan);
         }
 
         /// <summary>

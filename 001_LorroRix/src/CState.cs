@@ -88,14 +88,14 @@ namespace LorroRix
         public static string[] weekdaysEn = { "Sunday", "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturday" };
 
         /// <summary>
-        /// A board rule's default list states: pending items ("1") only.
-        /// </summary>
-        /// <summary>
         /// The tag ids of a board rule that stand for "every tag" and "no tag".
         /// </summary>
         public static string allTag = "all";
         public static string noTag = "notag";
 
+        /// <summary>
+        /// A board rule's default list states: pending items ("1") only.
+        /// </summary>
         public static List<string> contain_listDefault
         {
             get { return new List<string>() { "1" }; }
