@@ -57,9 +57,10 @@ namespace YInfo
                 if (i > 0)
                     sb.Append(",");
                 decimal result;
-                // TryParse uses the current culture, so what counts as numeric can vary by
-                // machine.
-                bool bDecimal = decimal.TryParse(item.Value, out result);
+                // A value is written as a number only when it reads back the same in the invariant
+                // culture, so "12.5" is a number while "0012" or "1,5" stay strings.
+                bool bDecimal = decimal.TryParse(item.Value, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out result)
+                    && result.ToString(System.Globalization.CultureInfo.InvariantCulture) == item.Value;
                 sb.Append(string.Format("\"{0}\":{1}", item.Key, bDecimal ? item.Value : $"\"{item.Value}\""));
                 i++;
             }
@@ -87,7 +88,7 @@ namespace YInfo
 
             // Lines are read until the stream ends, with the current line tested before the next
             // is read.
-            while (!strm.EndOfStream)
+            while (strLine != null)
             {
                 if (!string.IsNullOrEmpty(strLine))
                 {
@@ -140,8 +141,8 @@ namespace YInfo
                     //返回指定CPU的ID
                     cpuid = mo.Properties["ProcessorId"].Value.ToString();
                 }
-                moc = null;
-                mclass = null;
+                moc.Dispose();
+                mclass.Dispose();
                 return cpuid;
             }
             catch
@@ -191,6 +192,7 @@ namespace YInfo
             // Main passes an empty token, so this header is sent with no value.
             request.Headers.Add("X-Dalsara-Authorization", token);
             request.Method = "POST";//上传json方式  
+            request.ContentType = "application/json";
             byte[] paramBytes = Encoding.UTF8.GetBytes(jsonParas);
             request.ContentLength = paramBytes.Length;
             try
@@ -201,23 +203,24 @@ namespace YInfo
                     stream.Write(paramBytes, 0, paramBytes.Length);
                     stream.Close();
                 }
-                request.ContentType = "application/json";
-                HttpWebResponse webResponse = request.GetResponse() as HttpWebResponse;
-                // Any status other than OK, and any exception including HTTP error statuses, gives
-                // an empty string.
-                if (webResponse.StatusCode == HttpStatusCode.OK)
+                using (HttpWebResponse webResponse = request.GetResponse() as HttpWebResponse)
                 {
-                    Stream stream = webResponse.GetResponseStream();
-                    StreamReader reader = new StreamReader(stream, Encoding.UTF8);
-                    // 读取  
-                    string strReturn = reader.ReadToEnd();
+                    // Any status other than OK, and any exception including HTTP error statuses,
+                    // gives an empty string.
+                    if (webResponse.StatusCode == HttpStatusCode.OK)
+                    {
+                        Stream stream = webResponse.GetResponseStream();
+                        StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+                        // 读取  
+                        string strReturn = reader.ReadToEnd();
 
-                    return strReturn;
-                }
-                else
-                {
-                    return string.Empty;
+                        return strReturn;
+                    }
+                    else
+                    {
+                        return string.Empty;
 
+                    }
                 }
             }
             catch (Exception)
