@@ -540,6 +540,7 @@ namespace LorroRix
                     ColumnsInfo.isnull = bool.Parse(row["IS_NULLABLE"].ToString()) ? "True" : "";
                     ColumnsInfo.description = row["DESCRIPTION"].ToString();
                     ColumnsInfo.identity = false;
+                    ColumnsInfoList.Add(ColumnsInfo);
                 }
 
                 //给表结构添加自增长

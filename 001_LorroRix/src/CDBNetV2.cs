@@ -36,7 +36,7 @@ namespace LorroRix
                 }
                 else
                 {
-                    err = ret.err_msg;
+                    err = ret == null ? "服务端返回数据为空,请稍后再试" : ret.err_msg;
                     return false;
                 }
             }
@@ -391,9 +391,9 @@ namespace LorroRix
                 {
                     errtxt = "服务端返回数据为空,请稍后再试";
                 }
-                else if (result.code != 0 && !string.IsNullOrWhiteSpace(result.msg))
+                else if (result.code != 0)
                 {
-                    errtxt = result.msg + ",请稍后再试";
+                    errtxt = (string.IsNullOrWhiteSpace(result.msg) ? CState.clan.GetLanFromEnum(EMulLanguage.tipLoginFailed) : result.msg) + ",请稍后再试";
                 }
                 else
                 {

@@ -55,7 +55,7 @@ namespace LorroRix
                     throw new Exception("该文件不存在!");
                 targetRegeditAR = regSystem.OpenSubKey(regKey, true);
                 if (targetRegeditAR == null)
-                    targetRegeditAR = Registry.LocalMachine.CreateSubKey(regKey);
+                    targetRegeditAR = regSystem.CreateSubKey(regKey);
                 if (isAutoRun)
                     targetRegeditAR.SetValue(name, fileName);
                 else
@@ -118,15 +118,17 @@ namespace LorroRix
             {
                 foreach (string k in regKeys)
                 {
-                    RegistryKey targetRegeditAR = rk.OpenSubKey(k, false);
-                    if (targetRegeditAR != null)
+                    using (RegistryKey targetRegeditAR = rk.OpenSubKey(k, false))
                     {
-                        object value = targetRegeditAR.GetValue(name);
-                        if (value != null && String.Equals(value.ToString(), fileName, StringComparison.OrdinalIgnoreCase))
-                            return true;
+                        if (targetRegeditAR != null)
+                        {
+                            object value = targetRegeditAR.GetValue(name);
+                            if (value != null && String.Equals(value.ToString(), fileName, StringComparison.OrdinalIgnoreCase))
+                                return true;
+                        }
+                        else
+                            continue;
                     }
-                    else
-                        continue;
                 }
             }
             catch (Exception ex)

@@ -69,10 +69,7 @@ namespace LorroRix
                 }
                 
                 StringBuilder sb = new StringBuilder();
-                // The already formatted text is passed to AppendFormat as a format string, so
-                // braces in the title would throw. That exception is swallowed and nothing is
-                // written.
-                sb.AppendFormat(String.Format(@"{0:yyyy-MM-dd HH:mm:ss}  {1}", DateTime.Now, title ));
+                sb.Append(String.Format(@"{0:yyyy-MM-dd HH:mm:ss}  {1}", DateTime.Now, title ));
                 if (!string.IsNullOrWhiteSpace( message))
                 {
                     sb.AppendFormat("\r\n{0}", message );

@@ -378,6 +378,10 @@ namespace LorroRix.Model
         /// </summary>
         [JsonIgnore]
         public DateTime? done_timedt { set; get; }
+        /// <summary>
+        /// Kept out of the JSON, like done_timedt: stick_timeStr is written as stick_time.
+        /// </summary>
+        [JsonIgnore]
         public DateTime? stick_timedt { set; get; }
         public string content { set; get; }
         /// <summary>

@@ -109,15 +109,15 @@ namespace LorroRix.View
                     this.borderMonth.Visibility = Visibility.Visible;
                     this.CreateMonth(dicChecked1);
                     break;
-                // Unlike case 4, this case neither sets borderDate or borderMonth directly nor
-                // passes flag 1, so CreateMonth shows the borders but labels months and days with
-                // digits.
+                // Unlike case 4, this case does not set borderDate or borderMonth directly;
+                // CreateMonth shows the borders, and flag 1 labels months and days in lunar form,
+                // as choosing lunar in the dialog does.
                 case 5:
                     this.mychkYear.IsChecked = true;
                     this.uYear1.IsChecked = false;
                     this.uYear2.IsChecked = true;
                     var dicChecked2 = this.GetPlanRuleDic();
-                    this.CreateMonth(dicChecked2);
+                    this.CreateMonth(dicChecked2, 1);
                     break;
             }
 
