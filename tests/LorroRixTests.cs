@@ -74,6 +74,20 @@ namespace Tests
         }
     }
 
+    public class SignInTests
+    {
+        [Fact]
+        public void ProviderReturnAddressesGiveTheTokenAlone()
+        {
+            var facebook = new CLoginFaceBook();
+            Assert.Equal("tok", facebook.Get_TokenNew("http://login.notes-login.example/#access_token=tok&data_access_expiration_time=1700000000&expires_in=5183"));
+            Assert.Equal("tok", facebook.Get_TokenNew("http://login.notes-login.example/#access_token=tok"));
+            var google = new CLoginGoogle();
+            Assert.Equal("tok", google.Get_Code("https://www.notes-login.example/oauth2callback#access_token=tok&token_type=Bearer"));
+            Assert.Null(google.Get_Code("https://www.notes-login.example/oauth2callback#error=access_denied"));
+        }
+    }
+
     public class SettingsTests
     {
         static string SetIni => Path.Combine(Home.Documents, "Set.ini");

@@ -49,6 +49,10 @@ namespace LorroRix
                 {
                     WriteLog.Write("httpget" + url, oe);
                 }
+                finally
+                {
+                    rsp.Close();
+                }
             }
             return result;
         }
@@ -98,6 +102,10 @@ namespace LorroRix
                 catch (Exception ee)
                 {
                     WriteLog.Write("httppost" + url, ee);
+                }
+                finally
+                {
+                    rsp.Close();
                 }
             }
             return result;
@@ -247,7 +255,10 @@ namespace LorroRix
             dic.Add("client_ver", "pc_3.2.0");
 
             string ret = CUrlInterface.PostUrlParams(EnumClass.EMethod.del_list, dic);
-            CommRtn cret = JsonConvert.DeserializeObject<CommRtn>(ret);
+            // An answer that is not JSON counts as a failure, as in GetTxtFromUrl; this runs on a
+            // worker thread, where an exception would end the program.
+            CommRtn cret = null;
+            try { cret = JsonConvert.DeserializeObject<CommRtn>(ret); } catch (Exception) { }
 
             if (cret != null && cret.err_code == 0)
             {
@@ -619,6 +630,7 @@ namespace LorroRix
         #endregion
 
         #region 定时更新数据
+        private static Thread lastUpdate;
         public void UpdateData(object obj)
         {
             {
@@ -674,7 +686,11 @@ namespace LorroRix
                 UserItemObj uio = new UserItemObj();
                 uio.item = item;
                 uio.status = status;
-                Thread t = new Thread(UpdateData);
+                // Each change waits for the one before it, so a modify never overtakes the create
+                // that gives the item its server id.
+                Thread prev = lastUpdate;
+                Thread t = new Thread(o => { if (prev != null) prev.Join(); UpdateData(o); });
+                lastUpdate = t;
                 t.Start(uio);
             }
         }

@@ -213,9 +213,9 @@ namespace LorroRix
             string localTimestampStr = TimeCov.ToDateTimeStr(timestamp);
             string sql = "";
             if (timestampNet == CState.dateNull)
-                sql = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}#,content='{3}' ,state={4},  list_iduid='{6}' where [guid]='{5}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(timestampNet), content.Replace("'", "''"), state, SqlText(guid), SqlText(list_iduid));
+                sql = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}#,content='{3}' ,state={4},  list_iduid='{6}',list_id='{7}' where [guid]='{5}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(timestampNet), content.Replace("'", "''"), state, SqlText(guid), SqlText(list_iduid), SqlText(list_id));
             else
-                sql = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}#,update_timeNet=#{2}# ,content='{3}' ,state={4}  ,list_iduid='{6}' where [guid]='{5}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(timestampNet), content.Replace("'", "''"), state, SqlText(guid), SqlText(list_iduid));
+                sql = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}#,update_timeNet=#{2}# ,content='{3}' ,state={4}  ,list_iduid='{6}',list_id='{7}' where [guid]='{5}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(timestampNet), content.Replace("'", "''"), state, SqlText(guid), SqlText(list_iduid), SqlText(list_id));
             return CDB.HandleDB(sql, true);
         }
         public bool Stick(Model.UserItem item)

@@ -1090,8 +1090,12 @@ namespace LorroRix
                     {
                         // On the lunar path ChineseLunisolarCalendar numbers months 1 to 13 in a
                         // leap year. The leap month takes its own number, so every later month
-                        // comes back one higher than its usual lunar number.
+                        // is turned back to its usual lunar number; the leap month itself (0)
+                        // matches no rule, as the plan's months are 1 to 12.
                         CurMon = ChineseCalendar.GetMonth(dtNow);
+                        int leapMon = ChineseCalendar.GetLeapMonth(ChineseCalendar.GetYear(dtNow));
+                        if (leapMon > 0 && CurMon >= leapMon)
+                            CurMon = CurMon == leapMon ? 0 : CurMon - 1;
                         // Day of the lunar month, from 1 to 30.
                         CurDay = ChineseCalendar.GetDayOfMonth(dtNow);
                     }

@@ -30,7 +30,12 @@ namespace LorroRix
         public string Get_Code(string url)
         {
             if (url.Contains("code="))
-                return url.Substring(url.IndexOf("code=") + 5, 32);
+            {
+                // The code runs to the next parameter or to the end of the URL.
+                int pos = url.IndexOf("code=") + 5;
+                int end = url.IndexOf("&", pos);
+                return url.Substring(pos, (end < 0 ? url.Length : end) - pos);
+            }
             else
                 return null;
         }
@@ -38,8 +43,10 @@ namespace LorroRix
         {
             if (url.Contains("token="))
             {
+                // The token runs to the next parameter (expires_in and the like) or to the end.
                 int pos = url.IndexOf("token=");
-                return url.Substring(pos + 6, url.Length - pos - 6);
+                int end = url.IndexOf("&", pos);
+                return url.Substring(pos + 6, (end < 0 ? url.Length : end) - pos - 6);
 
             }
             else
@@ -66,10 +73,10 @@ namespace LorroRix
             if (!string.IsNullOrWhiteSpace(srtResult2))
             {
                 JObject jo2 = JObject.Parse(srtResult2);
-                UserOpenWX user = JsonConvert.DeserializeObject<UserOpenWX>(srtResult);
+                UserOpenWX user = JsonConvert.DeserializeObject<UserOpenWX>(srtResult2);
                 user.unionid = users_id;
                 user.openid = users_id;
-                user.sex = jo2["gender"].ToString() == "male" ? "1" : "2";
+                user.sex = (string)jo2["gender"] == "male" ? "1" : "2";
                 user.nickname = jo2["name"].ToString();
                 return user;
             }

@@ -38,6 +38,9 @@ namespace LorroRix
             {
                 string pattern = "access_token=";
                 int pos1 = url.IndexOf(pattern);
+                // A return without a token (the user refused, say) carries no code.
+                if (pos1 < 0)
+                    return null;
                 int pos2 = url.IndexOf("&", pos1 + pattern.Length);
                 if (pos2 < 0)
                     pos2 = url.Length;
@@ -51,7 +54,7 @@ namespace LorroRix
         public CReToken Get_AccessToken(string code)
         {
             string url = String.Format(
-              "https://accounts.google.com/o/oauth2/token?code={0}&client_id={1}&client_secret={2}&redirect_uri={3}&grant_type = authorization_code",
+              "https://accounts.google.com/o/oauth2/token?code={0}&client_id={1}&client_secret={2}&redirect_uri={3}&grant_type=authorization_code",
               code, client_id, appKey, Return_url
               );
             string srtResult = MyHttpHelper.HttpNormalPost(url);
@@ -231,6 +234,7 @@ namespace LorroRix
             }
             catch (WebException ex)
             {
+                WriteLog.Write("登录异常", ex);
                 if (ex.Status == WebExceptionStatus.ProtocolError)
                 {
                     var response = ex.Response as HttpWebResponse;

@@ -44,13 +44,16 @@ namespace LorroRix
                 {
                     StringBuilder sb = new StringBuilder();
                     System.Windows.Forms.Screen screen = null;
+                    // Screen gives device pixels and the window logical units, so the window's
+                    // place is scaled to pixels to find its screen, and the work area back to units.
+                    System.Windows.Media.Matrix toDevice = PresentationSource.FromVisual(win).CompositionTarget.TransformToDevice;
                     sb.AppendFormat("窗体{0} 位置:{1}*{2} 宽高:{3}*{4}\r\n", win.GetType().Name.Replace("frm", ""), win.Left, win.Top, win.Width, win.Height);
                     foreach (System.Windows.Forms.Screen s in System.Windows.Forms.Screen.AllScreens)
                     {
                         var inScreen = false;
 
-                        if (win.Left >= s.Bounds.Left && win.Left <= (s.Bounds.Left + s.Bounds.Width) &&
-                            win.Top >= s.Bounds.Top && win.Top <= (s.Bounds.Top + s.Bounds.Height))
+                        if (win.Left * toDevice.M11 >= s.Bounds.Left && win.Left * toDevice.M11 <= (s.Bounds.Left + s.Bounds.Width) &&
+                            win.Top * toDevice.M22 >= s.Bounds.Top && win.Top * toDevice.M22 <= (s.Bounds.Top + s.Bounds.Height))
                         {
                             screen = s;
                             inScreen = true;
@@ -68,7 +71,7 @@ namespace LorroRix
 
                     if (screen != null)
                     {
-                        workArea = new Rect() { X = screen.WorkingArea.X, Y = screen.WorkingArea.Y, Width = screen.WorkingArea.Width, Height = screen.WorkingArea.Height };
+                        workArea = new Rect() { X = screen.WorkingArea.X / toDevice.M11, Y = screen.WorkingArea.Y / toDevice.M22, Width = screen.WorkingArea.Width / toDevice.M11, Height = screen.WorkingArea.Height / toDevice.M22 };
                     }
                     else
                     {

@@ -60,7 +60,10 @@ namespace LorroRix
 
         private static Hashtable KeyPair = new Hashtable();
 
-        private int n = 0;
+        /// <summary>
+        /// The windows whose messages already go through HotKeyHook.
+        /// </summary>
+        private static List<IntPtr> hookedHandles = new List<IntPtr>();
         #endregion
 
 
@@ -87,10 +90,10 @@ namespace LorroRix
             ControlKey = (uint)control;
             Key = ((uint)key);
 
-            // The id is built from the modifier flags plus ten times the virtual key. Ctrl (2)
-            // with key 65 gives id 652. It is also the key used to find this instance when the
-            // hotkey message arrives.
-            KeyId = (int)ControlKey + (int)Key * 10;
+            // The id is built from the modifier flags (0 to 15) plus sixteen times the virtual
+            // key, so no two combinations share one. Ctrl (2) with key 65 gives id 1042. It is
+            // also the key used to find this instance when the hotkey message arrives.
+            KeyId = (int)ControlKey + (int)Key * 16;
 
             // dicError.Add throws if the same code is already present, so a second failure of the
             // same kind on one instance raises an exception here.
@@ -106,24 +109,28 @@ namespace LorroRix
                 WriteLog.Write("hotkey", "热键注册失败!");
             }
             
-            // The counter belongs to the instance, so each HotKey object attaches its own hook to
-            // the window.
-            if (n == 0)
+            // The static hook is attached once a window, whatever the number of HotKey objects on
+            // it, so a press runs its handler once.
+            if (!hookedHandles.Contains(Handle))
             {
                 if (!InstallHotKeyHook(this))
                 {
                     dicError.Add(3, "");
                     throw new Exception("消息挂钩连接失败!");
                 }
-                n++;
+                hookedHandles.Add(Handle);
             }
-            // Hashtable.Add throws when KeyId is already present, so registering the same
-            // combination twice ends here with an exception even after logging.
-            KeyPair.Add(KeyId, this);
+            // A combination already in the table stays with the instance that holds it; the
+            // failure is reported through dicError above.
+            if (!KeyPair.ContainsKey(KeyId))
+                KeyPair.Add(KeyId, this);
         }
 
         public void UnHotKey()
         {
+            // Only the instance that holds the combination gives it up.
+            if (KeyPair[KeyId] != this)
+                return;
             UnregisterHotKey(Handle, KeyId);
 
             if (KeyPair.ContainsKey(KeyId))
@@ -133,11 +140,14 @@ namespace LorroRix
         }
 
         /// <summary>
-        /// The finalizer runs on the finalizer thread and removes the entry from the shared static
-        /// table.
+        /// The finalizer runs on the finalizer thread. It removes the entry from the shared static
+        /// table only while the entry is this instance's, so a combination registered again by
+        /// another instance stays registered.
         /// </summary>
         ~HotKey()
         {
+            if (KeyPair[KeyId] != this)
+                return;
             UnregisterHotKey(Handle, KeyId);
 
             if (KeyPair.ContainsKey(KeyId))

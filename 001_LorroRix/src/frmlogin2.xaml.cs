@@ -129,11 +129,17 @@ namespace LorroRix
                                     {
                                         WriteLog.Write("Get_UnionID:", quu != null ? JsonConvert.SerializeObject(quu) : "");
                                     }
+                                    // A failed exchange leaves the window open, as the Facebook
+                                    // branch does.
+                                    if (quu == null)
+                                        break;
                                     UserOpenQQ userInfo = cQQ.Get_userInfo(access_token, quu.openid);
                                     if (CState.isTest)
                                     {
                                         WriteLog.Write("info:", userInfo != null ? "info" : "");
                                     }
+                                    if (userInfo == null)
+                                        break;
                                     uos.unionid = quu.unionid;
                                     uos.openid = quu.openid;
                                     uos.GetFromQQ(userInfo);

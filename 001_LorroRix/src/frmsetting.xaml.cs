@@ -344,7 +344,7 @@ namespace LorroRix
                 System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
                 foreach (KeyValuePair<string, string> keyValuePair in args)
                 {
-                    stringBuilder.AppendFormat("{0}={1}&", keyValuePair.Key, keyValuePair.Value);
+                    stringBuilder.AppendFormat("{0}={1}&", keyValuePair.Key, CMethod.EncodeStr(keyValuePair.Value ?? ""));
                 }
                 NavigateUrl("https://support.qq.com/product/YOUR_PRODUCT_ID?" + stringBuilder.ToString());
             }
@@ -664,6 +664,10 @@ namespace LorroRix
                 {
                     frmShortCut shortCut = new frmShortCut(frmMainPara);
                     shortCut.ShowDialog();
+                    // The dialog commits its keys to CState, so this window's copies follow them;
+                    // otherwise the next click here would register the old hotkey again.
+                    listKeySys = new List<HotKey.KeyFlags>(CState.listKeySys);
+                    listKeyUser = new List<System.Windows.Forms.Keys>(CState.listKeyUser);
                     string hotStr = CMethod.GetHotKeyText(CState.listKeySys , CState.listKeyUser);
                     textBox.Text = hotStr;
                     btnShortCut.Content = hotStr;

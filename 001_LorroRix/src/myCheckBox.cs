@@ -83,17 +83,23 @@ namespace LorroRix
             set { text = value; tb.Text = text; }
         }
 
+        [System.Runtime.InteropServices.DllImport("gdi32")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// Converts a GDI bitmap into a WPF ImageBrush. The passed bitmap is disposed on success,
         /// so callers must not use it afterwards. Any exception gives null instead of a brush.
+        /// The GDI handle made for the conversion is deleted once the copy is taken.
         /// </summary>
         public static Brush CvtBmpToBsh(System.Drawing.Bitmap bitmap)
         {
             try
             {
+                IntPtr hBitmap = bitmap.GetHbitmap();
                 System.Windows.Media.Imaging.BitmapSource b = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                    bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty,
+                    hBitmap, IntPtr.Zero, Int32Rect.Empty,
                     BitmapSizeOptions.FromEmptyOptions());
+                DeleteObject(hBitmap);
                 // This runs after the BitmapSource is created, because the conversion still reads
                 // from the bitmap's handle.
                 bitmap.Dispose();

@@ -150,8 +150,9 @@ namespace LorroRix.Helper
         private static char KeyCodeToChar(System.Windows.Forms.Keys k)
         {
             // MapVirtualKey returns 0 when there is no translation, and Convert.ToChar then turns
-            // that into '\0'.
-            int a = MapVirtualKey((uint)k, 2);
+            // that into '\0'. A dead (accent) key comes back with its top bit set, which is
+            // cleared to leave the accent's character.
+            int a = MapVirtualKey((uint)k, 2) & 0x7FFFFFFF;
             char ch = Convert.ToChar(a);
             return ch;
         }

@@ -325,11 +325,12 @@ namespace LorroRix.View
                 contain_list.Add("2");
             }
             // The contain_list comparison runs only when the tags match. Either difference alone
-            // is enough to force a refresh later.
+            // is enough to force a refresh later. A saved rule without a contain_list counts as
+            // changed.
             if (isChangedRule == false)
             {
-                var ms = contain_list.Intersect(modelBoard.board_filter_rule_TagList.contain_list);
-                if (ms.Count() == modelBoard.board_filter_rule_TagList.contain_list.Count && modelBoard.board_filter_rule_TagList.contain_list.Count == contain_list.Count)
+                var ms = contain_list.Intersect(modelBoard.board_filter_rule_TagList.contain_list ?? new List<string>());
+                if (ms.Count() == modelBoard.board_filter_rule_TagList.contain_list?.Count && modelBoard.board_filter_rule_TagList.contain_list.Count == contain_list.Count)
                 {
 
                 }
@@ -598,7 +599,7 @@ namespace LorroRix.View
                 {
                     // The slider runs from 0 to 1, so it is shown as a percentage. For example,
                     // 0.25 displays as "25%".
-                    tbBkgOpacityValue.Text = string.Format("{0}%", (s.Value * 100));
+                    tbBkgOpacityValue.Text = string.Format("{0}%", Math.Round(s.Value * 100));
                 }
                 else if (sender == sliderFontMargin)
                 {

@@ -100,7 +100,7 @@ namespace LorroRix.View
             if (page == 1)
             {
                 List<string> order = board.list_sort_resultEx;
-                shown = tasks.Where(m => m.state == 0 || (m.state == 1 && rule.contain_list.Contains("2")))
+                shown = tasks.Where(m => m.state == 0 || (m.state == 1 && rule.contain_list != null && rule.contain_list.Contains("2")))
                     .OrderBy(m => order.Contains(m.list_id) ? order.IndexOf(m.list_id) : int.MaxValue).ThenBy(m => m.create_timeEx).ToList();
                 foreach (ModelList m in shown)
                     m.isTimeVisible = false;
