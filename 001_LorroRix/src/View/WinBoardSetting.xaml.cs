@@ -329,8 +329,8 @@ namespace LorroRix.View
             // changed.
             if (isChangedRule == false)
             {
-                var ms = contain_list.Intersect(modelBoard.board_filter_rule_TagList.contain_list ?? new List<string>());
-                if (ms.Count() == modelBoard.board_filter_rule_TagList.contain_list?.Count && modelBoard.board_filter_rule_TagList.contain_list.Count == contain_list.Count)
+                List<string> savedList = modelBoard.board_filter_rule_TagList.contain_list;
+                if (savedList != null && contain_list.Intersect(savedList).Count() == savedList.Count && savedList.Count == contain_list.Count)
                 {
 
                 }
