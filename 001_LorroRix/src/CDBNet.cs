@@ -340,8 +340,8 @@ namespace LorroRix
                             DateTime modifym;
                             DateTime.TryParse(modifytime, out modifym);
 
-                            DateTime clienttiem;
-                            DateTime.TryParse(clienttime, out clienttiem);
+                            DateTime clientm;
+                            DateTime.TryParse(clienttime, out clientm);
 
                             DateTime? doneTimeNull = null;
                             DateTime dtDone;
@@ -354,7 +354,7 @@ namespace LorroRix
                             {
                                 stickTimeNull = dtDone;
                             }
-                            contentRet = new CListOne(list_id, content, state, createm, modifym, clienttiem, doneTimeNull, stickTimeNull);
+                            contentRet = new CListOne(list_id, content, state, createm, modifym, clientm, doneTimeNull, stickTimeNull);
                             return true;
                         }
                     default:
@@ -396,22 +396,22 @@ namespace LorroRix
                         {
                             if (jt != null)
                             {
-                                JToken[] jttmp = jt.ToArray();
-                                for (int i = 0; i < jttmp.Length; i++)
+                                JToken[] jItems = jt.ToArray();
+                                for (int i = 0; i < jItems.Length; i++)
                                 {
-                                    JToken jjj = jttmp[i];
+                                    JToken jItem = jItems[i];
                                     CResultList cret = new CResultList();
 
-                                    cret.uid = jjj["uid"].Value<string>();
-                                    cret.list_id = jjj["list_id"].Value<string>();
-                                    cret.content = jjj["content"].Value<string>();//乱码
-                                    cret.checksum = jjj["checksum"].Value<string>();
-                                    cret.state = jjj["state"].Value<int>();
-                                    cret.client_time = TimeCov.ToDateTime(jjj["client_time"].Value<string>());
-                                    cret.create_time = TimeCov.ToDateTime(jjj["create_time"].Value<string>());
-                                    cret.modify_time = TimeCov.ToDateTime(jjj["modify_time"].Value<string>());
-                                    cret.done_time = TimeCov.ToDateTimeCanNull(jjj["done_time"].Value<string>());
-                                    cret.stick_time = TimeCov.ToDateTimeCanNull(jjj["stick_time"].Value<string>());
+                                    cret.uid = jItem["uid"].Value<string>();
+                                    cret.list_id = jItem["list_id"].Value<string>();
+                                    cret.content = jItem["content"].Value<string>();//乱码
+                                    cret.checksum = jItem["checksum"].Value<string>();
+                                    cret.state = jItem["state"].Value<int>();
+                                    cret.client_time = TimeCov.ToDateTime(jItem["client_time"].Value<string>());
+                                    cret.create_time = TimeCov.ToDateTime(jItem["create_time"].Value<string>());
+                                    cret.modify_time = TimeCov.ToDateTime(jItem["modify_time"].Value<string>());
+                                    cret.done_time = TimeCov.ToDateTimeCanNull(jItem["done_time"].Value<string>());
+                                    cret.stick_time = TimeCov.ToDateTimeCanNull(jItem["stick_time"].Value<string>());
 
                                     if (cret.state == (int)EnumClass.EListStatus.hasDone && !cret.done_time.HasValue)
                                     {
@@ -459,19 +459,19 @@ namespace LorroRix
                         if (serverObj.TryGetValue("md5", out jt))
                             serverMd5 = serverObj["md5"].Value<string>();
 
-                        int verLosPar = int.Parse("3.2.0".Replace(".", ""));
+                        int verCurr = int.Parse("3.2.0".Replace(".", ""));
                         //比较版本 刷新状态 启用版本号 和MD5值
-                        if (verInt > verLosPar)
+                        if (verInt > verCurr)
                         {
                             urlFile = zipUrl;
                             return true;
                         }
-                        else if(verInt == verLosPar)
+                        else if(verInt == verCurr)
                         {
-                            string afterDo = Path.Combine(Environment.CurrentDirectory, "LorroRix.exe");
-                            if (File.Exists(afterDo))
+                            string fileExe = Path.Combine(Environment.CurrentDirectory, "LorroRix.exe");
+                            if (File.Exists(fileExe))
                             {
-                                var localMd5 = CMethod.GetMD5HashFormFile(afterDo);
+                                var localMd5 = CMethod.GetMD5HashFormFile(fileExe);
                                 if (!string.IsNullOrWhiteSpace(serverMd5) && !string.IsNullOrWhiteSpace(localMd5) && serverMd5 != localMd5)
                                 {
                                     urlFile = zipUrl;

@@ -221,11 +221,11 @@ namespace LorroRix
                         DateTime cltTime;
                         DateTime.TryParse(client_time, out cltTime);
 
-                        DateTime? dTme = null;
+                        DateTime? dTime = null;
                         DateTime dt;
                         if (DateTime.TryParse(done_time, out dt))
                         {
-                            dTme = dt;
+                            dTime = dt;
                         }
 
                         DateTime? stkTime = null;
@@ -234,7 +234,7 @@ namespace LorroRix
                             stkTime = dt;
                         }
 
-                        contentRet = new CListOne(list_id, content, state, cTime, mTime, cltTime, dTme, stkTime);
+                        contentRet = new CListOne(list_id, content, state, cTime, mTime, cltTime, dTime, stkTime);
 
                         return true;
                     default:
@@ -266,15 +266,15 @@ namespace LorroRix
                 dic.Add("end_time", TimeCov.ToDateTimeStr(end_time, true));
             }
 
-            string tretString = GetLists(start_time, end_time, state);
+            string ret = GetLists(start_time, end_time, state);
             try
             {
-                RootRtn<List<ModelItem>> tret = JsonConvert.DeserializeObject<RootRtn<List<ModelItem>>>(tretString);
-                if (tret != null)
+                RootRtn<List<ModelItem>> result = JsonConvert.DeserializeObject<RootRtn<List<ModelItem>>>(ret);
+                if (result != null)
                 {
-                    if (tret.code == 0 && tret.data != null)
+                    if (result.code == 0 && result.data != null)
                     {
-                        foreach (var item in tret.data)
+                        foreach (var item in result.data)
                         {
                             CResultList model = new CResultList();
                             model.uid = CState.userShare.myUid.ToString();
@@ -297,7 +297,7 @@ namespace LorroRix
                         }
                         return true;
                     }
-                    else if (tret.code == 10703)
+                    else if (result.code == 10703)
                     {
                         CState.userShare.myUid = 0;
                         CState.userShare.nickname = "";

@@ -561,10 +561,10 @@ namespace LorroRix
                 int state = Convert.ToInt32(string.Format("{0}", r["state"]));
                 string tag_id = string.Format("{0}", r["tag_id"]);
                 string tag_name = string.Format("{0}", r["tag_name"]);
-                DateTime dt = new DateTime();
-                DateTime dtt = new DateTime();
-                bool isok = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dt);
-                bool isok1 = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtt);
+                DateTime dtCreate = new DateTime();
+                DateTime dtModify = new DateTime();
+                bool hasCreate = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dtCreate);
+                bool hasModify = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtModify);
                 // With duplicate ids, the first row returned is kept and the rest are ignored.
                 if (!dicModel.ContainsKey(tag_id))
                 {
@@ -574,8 +574,8 @@ namespace LorroRix
                         state = state,
                         tag_id = tag_id,
                         tag_name = tag_name,
-                        create_timeEx = (isok ? dt : CState.dateNullDefault),
-                        modify_timeEx = (isok1 ? dtt : CState.dateNullDefault)
+                        create_timeEx = (hasCreate ? dtCreate : CState.dateNullDefault),
+                        modify_timeEx = (hasModify ? dtModify : CState.dateNullDefault)
                     });
                 }
             }
@@ -608,10 +608,10 @@ namespace LorroRix
                 string board_name = string.Format("{0}", r["board_name"]);
                 string board_filter_rule = string.Format("{0}", r["board_filter_rule"]);
                 string list_sort_result = string.Format("{0}", r["list_sort_result"]);
-                DateTime dt = new DateTime();
-                DateTime dtt = new DateTime();
-                bool isok = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dt);
-                bool isok1 = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtt);
+                DateTime dtCreate = new DateTime();
+                DateTime dtModify = new DateTime();
+                bool hasCreate = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dtCreate);
+                bool hasModify = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtModify);
                 if (!dicModel.ContainsKey(board_id))
                 {
                     dicModel.Add(board_id, new LorroRix.Model.ModelBoard()
@@ -622,8 +622,8 @@ namespace LorroRix
                         board_name = board_name,
                         board_filter_rule = board_filter_rule,
                         list_sort_result = list_sort_result,
-                        create_timeEx = (isok ? dt : CState.dateNullDefault),
-                        modify_timeEx = (isok1 ? dtt : CState.dateNullDefault)
+                        create_timeEx = (hasCreate ? dtCreate : CState.dateNullDefault),
+                        modify_timeEx = (hasModify ? dtModify : CState.dateNullDefault)
                     });
                 }
             }
@@ -659,12 +659,12 @@ namespace LorroRix
                 string plan_rule = string.Format("{0}", r["plan_rule"]);
                 List<string> tag_list = CMethod.DeserializeJson(string.Format("{0}", r["tag_list"]));
 
-                DateTime dt = new DateTime();
-                DateTime dtt = new DateTime();
-                DateTime dttt;
-                bool isok = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dt);
-                bool isok1 = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtt);
-                bool isok2 = DateTime.TryParse(string.Format("{0}", r["plan_create_note_time"]), out dttt);
+                DateTime dtCreate = new DateTime();
+                DateTime dtModify = new DateTime();
+                DateTime dtNote;
+                bool hasCreate = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dtCreate);
+                bool hasModify = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtModify);
+                bool hasNote = DateTime.TryParse(string.Format("{0}", r["plan_create_note_time"]), out dtNote);
                 if (!dicModel.ContainsKey(plan_id))
                 {
                     var m = new LorroRix.Model.ModelPlan()
@@ -676,15 +676,15 @@ namespace LorroRix
                         plan_type = plan_type,
                         plan_rule = plan_rule,
                         tag_list = tag_list,
-                        create_timeEx = (isok ? dt : CState.dateNullDefault),
-                        modify_timeEx = (isok1 ? dtt : CState.dateNullDefault)
+                        create_timeEx = (hasCreate ? dtCreate : CState.dateNullDefault),
+                        modify_timeEx = (hasModify ? dtModify : CState.dateNullDefault)
                     };
 
                     // plan_create_note_time is left unset when it does not parse.
                     // GetIsPlanNeedCreateList then treats the plan as not yet created today.
-                    if (isok2)
+                    if (hasNote)
                     {
-                        m.plan_create_note_time = dttt;
+                        m.plan_create_note_time = dtNote;
                     }
                     dicModel.Add(plan_id, m);
                 }
@@ -765,14 +765,14 @@ namespace LorroRix
                 string plan_id = string.Format("{0}", r["plan_id"]);
                 List<string> tag_list = CMethod.DeserializeJson(string.Format("{0}", r["tag_list"]));
                 int state = Convert.ToInt32(string.Format("{0}", r["state"]));
-                DateTime dt = new DateTime();
-                DateTime dtt = new DateTime();
-                DateTime dttt = new DateTime();
-                DateTime dtttt = new DateTime();
-                bool isok = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dt);
-                bool isok1 = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtt);
-                bool isok2 = DateTime.TryParse(string.Format("{0}", r["done_time"]), out dttt);
-                bool isok3 = DateTime.TryParse(string.Format("{0}", r["stick_time"]), out dtttt);
+                DateTime dtCreate = new DateTime();
+                DateTime dtModify = new DateTime();
+                DateTime dtDone = new DateTime();
+                DateTime dtStick = new DateTime();
+                bool hasCreate = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dtCreate);
+                bool hasModify = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtModify);
+                bool hasDone = DateTime.TryParse(string.Format("{0}", r["done_time"]), out dtDone);
+                bool hasStick = DateTime.TryParse(string.Format("{0}", r["stick_time"]), out dtStick);
                 // An unparsable done or stick time becomes null, not CState.dateNullDefault.
                 DateTime? dtnull = null;
 
@@ -786,10 +786,10 @@ namespace LorroRix
                         plan_id = plan_id,
                         tag_list = tag_list,
                         state = state,
-                        create_timeEx = (isok ? dt : CState.dateNullDefault),
-                        modify_timeEx = (isok1 ? dtt : CState.dateNullDefault),
-                        done_timeEx = (isok2 ? dttt : dtnull),
-                        stick_timeEx = (isok3 ? dtttt : dtnull)
+                        create_timeEx = (hasCreate ? dtCreate : CState.dateNullDefault),
+                        modify_timeEx = (hasModify ? dtModify : CState.dateNullDefault),
+                        done_timeEx = (hasDone ? dtDone : dtnull),
+                        stick_timeEx = (hasStick ? dtStick : dtnull)
                     });
                 }
             }
@@ -826,12 +826,12 @@ namespace LorroRix
                 DataRow r = dtTemp.Rows[0];
                 int uid = Convert.ToInt32(string.Format("{0}", r["uid"]));
                 string board_sort_result = string.Format("{0}", r["board_sort_result"]);
-                DateTime dt = new DateTime();
-                DateTime dtt = new DateTime();
+                DateTime dtCreate = new DateTime();
+                DateTime dtModify = new DateTime();
                 DateTime? dtnull = null;
-                bool isok = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dt);
-                bool isok1 = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtt);
-                m.modify_time = dtt;
+                bool hasCreate = DateTime.TryParse(string.Format("{0}", r["create_time"]), out dtCreate);
+                bool hasModify = DateTime.TryParse(string.Format("{0}", r["modify_time"]), out dtModify);
+                m.modify_time = dtModify;
                 m.board_sort_result = board_sort_result;
             }
 
@@ -934,16 +934,16 @@ namespace LorroRix
         public void CreatePlanTask()
         {
             //获取所有计划
-            Dictionary<string, LorroRix.Model.ModelPlan> TmpModel;       //子内存数据
-            GetAllPlan(out TmpModel);
+            Dictionary<string, LorroRix.Model.ModelPlan> dicModel;       //子内存数据
+            GetAllPlan(out dicModel);
             //可用的计划执行创建
-            List<string> listPlanIDs = TmpModel.Where(item => item.Value.state == 1).Select(item => item.Key).ToList();
+            List<string> listPlanIDs = dicModel.Where(item => item.Value.state == 1).Select(item => item.Key).ToList();
             DateTime DateTimeNow = CMethod.GetDateTimeNow();
             DateTime DateTimeNowDate = DateTimeNow.Date;
 
             foreach (string item in listPlanIDs)
             {
-                LorroRix.Model.ModelPlan m = TmpModel[item];
+                LorroRix.Model.ModelPlan m = dicModel[item];
                 bool isNeedCreateList = GetIsPlanNeedCreateList(m);
                 if (isNeedCreateList)
                 {
@@ -1069,16 +1069,16 @@ namespace LorroRix
                             // are skipped without an error.
                             if (item.Length == 4)
                             {
-                                int M;
-                                int T;
-                                if (int.TryParse(item.Substring(0, 2), out M) &&
-                                int.TryParse(item.Substring(2, 2), out T))
+                                int month;
+                                int day;
+                                if (int.TryParse(item.Substring(0, 2), out month) &&
+                                int.TryParse(item.Substring(2, 2), out day))
                                 {
-                                    if (!dicMt.ContainsKey(M))
+                                    if (!dicMt.ContainsKey(month))
                                     {
-                                        dicMt.Add(M, new List<int>());
+                                        dicMt.Add(month, new List<int>());
                                     }
-                                    dicMt[M].Add(T);
+                                    dicMt[month].Add(day);
                                 }
                             }
                         }
@@ -1238,14 +1238,14 @@ namespace LorroRix
                 }
                 string content = string.Format("{0}", row["content"]);
                 int state = Convert.ToInt32(string.Format("{0}", row["state"]));
-                DateTime dt1 = new DateTime();
-                DateTime dt2 = new DateTime();
-                DateTime dt3 = new DateTime();
+                DateTime dtCreate = new DateTime();
+                DateTime dtUpdate = new DateTime();
+                DateTime dtDone = new DateTime();
                 // A date that does not parse stays as new DateTime(), year 1. CreateList(List)
                 // then stores it as the 1970 placeholder.
-                bool isok1 = DateTime.TryParse(string.Format("{0}", row["create_time"]), out dt1);
-                bool isok2 = DateTime.TryParse(string.Format("{0}", row["update_time"]), out dt2);
-                bool isok3 = DateTime.TryParse(string.Format("{0}", row["done_time"]), out dt3);
+                bool hasCreate = DateTime.TryParse(string.Format("{0}", row["create_time"]), out dtCreate);
+                bool hasUpdate = DateTime.TryParse(string.Format("{0}", row["update_time"]), out dtUpdate);
+                bool hasDone = DateTime.TryParse(string.Format("{0}", row["done_time"]), out dtDone);
                 // On a duplicate key, the first row wins.
                 if (!modelDic.ContainsKey(list_id))
                 {
@@ -1255,9 +1255,9 @@ namespace LorroRix
                         list_id = list_id,
                         content = content,
                         state = state,
-                        create_time = TimeCov.ToDateTimeStr(dt1, true),
-                        modify_time = TimeCov.ToDateTimeStr(dt2, true),
-                        done_timeEx = dt3
+                        create_time = TimeCov.ToDateTimeStr(dtCreate, true),
+                        modify_time = TimeCov.ToDateTimeStr(dtUpdate, true),
+                        done_timeEx = dtDone
                     });
                 }
             }

@@ -58,10 +58,10 @@ namespace LorroRix
                 "https://graph.facebook.com/debug_token?access_token={0}|{1}&input_token={2}",
                 client_id, appKey, code
                 );
-            string srtResult = MyHttpHelper.HttpNormalGet(url);
-            CReToken result = JsonConvert.DeserializeObject<CReToken>(srtResult);
+            string strResult = MyHttpHelper.HttpNormalGet(url);
+            CReToken result = JsonConvert.DeserializeObject<CReToken>(strResult);
 
-            JObject jo = JObject.Parse(srtResult);
+            JObject jo = JObject.Parse(strResult);
             JToken data = jo["data"];
             string users_id = data.Value<string>("user_id");
 
@@ -69,11 +69,11 @@ namespace LorroRix
                 "https://graph.facebook.com/{0}?fields=id,name,gender,friends&access_token={1}|{2}",
                 users_id, client_id, appKey
                 );
-            string srtResult2 = MyHttpHelper.HttpNormalGet(url);
-            if (!string.IsNullOrWhiteSpace(srtResult2))
+            string strResult2 = MyHttpHelper.HttpNormalGet(url);
+            if (!string.IsNullOrWhiteSpace(strResult2))
             {
-                JObject jo2 = JObject.Parse(srtResult2);
-                UserOpenWX user = JsonConvert.DeserializeObject<UserOpenWX>(srtResult2);
+                JObject jo2 = JObject.Parse(strResult2);
+                UserOpenWX user = JsonConvert.DeserializeObject<UserOpenWX>(strResult2);
                 user.unionid = users_id;
                 user.openid = users_id;
                 user.sex = (string)jo2["gender"] == "male" ? "1" : "2";
@@ -92,10 +92,10 @@ namespace LorroRix
                 "https://graph.facebook.com/debug_token?access_token={0}|{1}&input_token={2}",
                 client_id, appKey, code
                 );
-            string srtResult = MyHttpHelper.HttpNormalGet(url);
-            CReToken result = JsonConvert.DeserializeObject<CReToken>(srtResult);
+            string strResult = MyHttpHelper.HttpNormalGet(url);
+            CReToken result = JsonConvert.DeserializeObject<CReToken>(strResult);
 
-            JObject jo = JObject.Parse(srtResult);
+            JObject jo = JObject.Parse(strResult);
             JToken data = jo["data"];
             string users_id = data.Value<string>("user_id");
 
@@ -103,8 +103,8 @@ namespace LorroRix
                 "https://graph.facebook.com/{0}?fields=id,name,gender,friends&access_token={1}|{2}",
                 users_id, client_id, appKey
                 );
-            string srtResult2 = MyHttpHelper.HttpNormalGet(url);
-            if (!string.IsNullOrWhiteSpace(srtResult2) && result != null)
+            string strResult2 = MyHttpHelper.HttpNormalGet(url);
+            if (!string.IsNullOrWhiteSpace(strResult2) && result != null)
             {
                 result.openid = users_id;
                 result.unionid = users_id;
@@ -116,8 +116,8 @@ namespace LorroRix
         public string Get_OpenID(string access_token)
         {
             string url = "https://graph.qq.com/oauth2.0/me?access_token=" + access_token;
-            string srtResult = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
-            QQCallBack result = JsonConvert.DeserializeObject<QQCallBack>(srtResult);
+            string strResult = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
+            QQCallBack result = JsonConvert.DeserializeObject<QQCallBack>(strResult);
             string openid = result.openid;
             return openid;
         }
@@ -135,11 +135,11 @@ namespace LorroRix
             JObject jo = JObject.Parse(srt);
             if (jo != null)
             {
-                JArray files = jo["privilege"] as JArray;
-                if (files != null && files.Count > 0)
+                JArray privilege = jo["privilege"] as JArray;
+                if (privilege != null && privilege.Count > 0)
                 {
                     StringBuilder sb = new StringBuilder();
-                    foreach (var item in files)
+                    foreach (var item in privilege)
                     {
                         sb.Append(item.Value<string>() + "_");
                     }

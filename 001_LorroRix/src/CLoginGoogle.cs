@@ -57,8 +57,8 @@ namespace LorroRix
               "https://accounts.google.com/o/oauth2/token?code={0}&client_id={1}&client_secret={2}&redirect_uri={3}&grant_type=authorization_code",
               code, client_id, appKey, Return_url
               );
-            string srtResult = MyHttpHelper.HttpNormalPost(url);
-            CReToken result = JsonConvert.DeserializeObject<CReToken>(srtResult);
+            string strResult = MyHttpHelper.HttpNormalPost(url);
+            CReToken result = JsonConvert.DeserializeObject<CReToken>(strResult);
             if (!String.IsNullOrEmpty(result.access_token))
                 return result;
             else
@@ -71,10 +71,10 @@ namespace LorroRix
                 code
                 );
             UserOpenWX user = new UserOpenWX();
-            string srtResult = MyHttpHelper.HttpNormalGet(url);
-            CReToken result = JsonConvert.DeserializeObject<CReToken>(srtResult);
+            string strResult = MyHttpHelper.HttpNormalGet(url);
+            CReToken result = JsonConvert.DeserializeObject<CReToken>(strResult);
 
-            JObject jo = JObject.Parse(srtResult);
+            JObject jo = JObject.Parse(strResult);
             string users_id = jo.Value<string>("user_id");
             string email = jo.Value<string>("email");
 
@@ -87,8 +87,8 @@ namespace LorroRix
         public string Get_OpenID(string access_token)
         {
             string url = "https://graph.qq.com/oauth2.0/me?access_token=" + access_token;
-            string srtResult = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
-            QQCallBack result = JsonConvert.DeserializeObject<QQCallBack>(srtResult);
+            string strResult = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
+            QQCallBack result = JsonConvert.DeserializeObject<QQCallBack>(strResult);
             string openid = result.openid;
             return openid;
         }
@@ -106,11 +106,11 @@ namespace LorroRix
             JObject jo = JObject.Parse(srt);
             if (jo != null)
             {
-                JArray files = jo["privilege"] as JArray;
-                if (files != null && files.Count > 0)
+                JArray privilege = jo["privilege"] as JArray;
+                if (privilege != null && privilege.Count > 0)
                 {
                     StringBuilder sb = new StringBuilder();
-                    foreach (var item in files)
+                    foreach (var item in privilege)
                     {
                         sb.Append(item.Value<string>() + "_");
                     }
@@ -210,11 +210,11 @@ namespace LorroRix
             tokenRequest.Method = "POST";
             tokenRequest.ContentType = "application/x-www-form-urlencoded";
             tokenRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
-            byte[] _byteVersion = Encoding.ASCII.GetBytes(tokenRequestBody);
-            tokenRequest.ContentLength = _byteVersion.Length;
+            byte[] byteBody = Encoding.ASCII.GetBytes(tokenRequestBody);
+            tokenRequest.ContentLength = byteBody.Length;
             Stream stream = tokenRequest.GetRequestStream();
 
-            stream.Write(_byteVersion, 0, _byteVersion.Length);
+            stream.Write(byteBody, 0, byteBody.Length);
             stream.Close();
 
             try
@@ -262,12 +262,12 @@ namespace LorroRix
 
             // gets the response
             WebResponse userinfoResponse = userinfoRequest.GetResponse();
-            using (StreamReader readers = new StreamReader(userinfoResponse.GetResponseStream()))
+            using (StreamReader reader = new StreamReader(userinfoResponse.GetResponseStream()))
             {
                 // reads response body
-                string responseTexts = readers.ReadToEnd();
+                string responseText = reader.ReadToEnd();
                 user = new UserOpenWX();
-                JObject jo = JObject.Parse(responseTexts);
+                JObject jo = JObject.Parse(responseText);
                 string users_id = jo.Value<string>("sub");
                 string email = jo.Value<string>("email");
 
@@ -286,9 +286,9 @@ namespace LorroRix
             return base64urlencodeNoPadding(bytes);
         }
 
-        public static byte[] sha256(string inputStirng)
+        public static byte[] sha256(string inputString)
         {
-            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(inputStirng);
+            byte[] bytes = System.Text.Encoding.ASCII.GetBytes(inputString);
             System.Security.Cryptography.SHA256Managed sha256 = new System.Security.Cryptography.SHA256Managed();
             return sha256.ComputeHash(bytes);
         }

@@ -142,16 +142,16 @@ namespace LorroRix
             where U : System.Windows.UIElement
             where T : System.Windows.UIElement
         {
-            T parrent = null;
+            T found = null;
             System.Windows.DependencyObject parent = tbUsing;
 
             while (parent != null)
             {
-                parrent = parent as T;
+                found = parent as T;
 
-                if (!(parrent is null))
+                if (!(found is null))
                 {
-                    return parrent;
+                    return found;
                 }
 
                 parent = System.Windows.Media.VisualTreeHelper.GetParent(parent);
@@ -165,13 +165,13 @@ namespace LorroRix
         /// </summary>
         /// <param name="win">窗体</param>
         /// <param name="sTypeLayter">窗体层类型 L_embed 背景层 L_normal 普通层  L_topmost 浮动层</param>
-        public static void SetFormStyle(Window win, ETypeLayer sTypeLayter)
+        public static void SetFormStyle(Window win, ETypeLayer sTypeLayer)
         {
             var handle = new WindowInteropHelper(win).Handle;
             IntPtr progmanPtr = User32Helper.GetDesktopPtr();
 
             win.ShowInTaskbar = false;
-            switch (sTypeLayter)
+            switch (sTypeLayer)
             {
                 case ETypeLayer.embed:
                     {

@@ -90,10 +90,10 @@ namespace LorroRix
                     continue;
                 if (i != 0 && Keyboard.IsKeyDown((Key)item))
                 {
-                    Keys kkk = (Keys)System.Windows.Input.KeyInterop.VirtualKeyFromKey((Key)item);
-                    if (!string.IsNullOrWhiteSpace(LorroRix.Helper.User32Helper.KeyCodeToStr(kkk)))//有些按键无法转换，需要忽略
+                    Keys vk = (Keys)System.Windows.Input.KeyInterop.VirtualKeyFromKey((Key)item);
+                    if (!string.IsNullOrWhiteSpace(LorroRix.Helper.User32Helper.KeyCodeToStr(vk)))//有些按键无法转换，需要忽略
                     {
-                        listKeyUser.Add(kkk);
+                        listKeyUser.Add(vk);
                         break;
                     }
                 }

@@ -13,13 +13,13 @@ namespace LorroRix
     public partial class frmLogin2 : Window
     {
         ArrayList addressList2 = new ArrayList();
-        private ETypeLoginNew useQQ = ETypeLoginNew.none;
+        private ETypeLoginNew loginType = ETypeLoginNew.none;
         public  bool IsBinding = false;
         private ScriptHelper sh = new ScriptHelper();
 
         /// <summary>
         /// Opens the sign-in page of the chosen provider. isBinding decides which shared record
-        /// DjustLoginType fills: userShareForBinding when true, userShare otherwise.
+        /// JudgeLoginType fills: userShareForBinding when true, userShare otherwise.
         /// </summary>
         public frmLogin2( ETypeLoginNew eTypeLogin,bool isBinding=false)
         {
@@ -29,8 +29,8 @@ namespace LorroRix
             this.Width = 600;
             this.Height = 600;
             this.Title = CState.cTipTxt.loginTitle;
-            useQQ = eTypeLogin;
-            switch (useQQ)
+            loginType = eTypeLogin;
+            switch (loginType)
             {
                 case ETypeLoginNew.qq:
                     this.webBrowser1.Navigate(CLoginQQ.GetUrl());
@@ -63,11 +63,11 @@ namespace LorroRix
 
             if (IsBinding)
             {
-                CState.userShareForBinding.eTypeLogin = useQQ;
+                CState.userShareForBinding.eTypeLogin = loginType;
             }
             else
             {
-                CState.userShare.eTypeLogin = useQQ;
+                CState.userShare.eTypeLogin = loginType;
             }
             string Url = e.Uri.ToString();
             if (CState.isTest)
@@ -77,7 +77,7 @@ namespace LorroRix
 
             // Each URL is checked for a returned code. URLs without one leave the window open and
             // the user keeps going through the provider's pages.
-            DjustLoginType(Url);
+            JudgeLoginType(Url);
 
         }
 
@@ -92,7 +92,7 @@ namespace LorroRix
         /// closes the window with DialogResult true. The caller reads a true result as the record
         /// being ready to log in with.
         /// </summary>
-        private void DjustLoginType(string url)
+        private void JudgeLoginType(string url)
         {
             UserOpenShare uos = CState.userShare;
             if (IsBinding)
@@ -100,7 +100,7 @@ namespace LorroRix
                 uos = CState.userShareForBinding;
             }
 
-            switch (useQQ)
+            switch (loginType)
                         {
                             case ETypeLoginNew.qq:
 
@@ -108,15 +108,15 @@ namespace LorroRix
                                 // access token. The token yields openid and unionid. Profile info
                                 // needs both the token and openid.
                                 CLoginQQ cQQ = new CLoginQQ();
-                                string Ncode = cQQ.Get_Code(url);
-                                if (!string.IsNullOrEmpty(Ncode))
+                                string qqCode = cQQ.Get_Code(url);
+                                if (!string.IsNullOrEmpty(qqCode))
                                 {
                                     if (CState.isTest)
                                     {
-                                        WriteLog.Write("code:", Ncode);
+                                        WriteLog.Write("code:", qqCode);
                                     }
 
-                                    string access_token = cQQ.Get_AccessToken(Ncode);
+                                    string access_token = cQQ.Get_AccessToken(qqCode);
                                     if (CState.isTest)
                                     {
                                         // Only "***" is logged, so the token value never reaches
@@ -124,24 +124,24 @@ namespace LorroRix
                                         WriteLog.Write("access_token:", string.IsNullOrEmpty(access_token) ? "" : "***");
                                     }
 
-                                    QQCallBackUnion quu = cQQ.Get_UnionID(access_token);
+                                    QQCallBackUnion qqUnion = cQQ.Get_UnionID(access_token);
                                     if (CState.isTest)
                                     {
-                                        WriteLog.Write("Get_UnionID:", quu != null ? JsonConvert.SerializeObject(quu) : "");
+                                        WriteLog.Write("Get_UnionID:", qqUnion != null ? JsonConvert.SerializeObject(qqUnion) : "");
                                     }
                                     // A failed exchange leaves the window open, as the Facebook
                                     // branch does.
-                                    if (quu == null)
+                                    if (qqUnion == null)
                                         break;
-                                    UserOpenQQ userInfo = cQQ.Get_userInfo(access_token, quu.openid);
+                                    UserOpenQQ userInfo = cQQ.Get_userInfo(access_token, qqUnion.openid);
                                     if (CState.isTest)
                                     {
                                         WriteLog.Write("info:", userInfo != null ? "info" : "");
                                     }
                                     if (userInfo == null)
                                         break;
-                                    uos.unionid = quu.unionid;
-                                    uos.openid = quu.openid;
+                                    uos.unionid = qqUnion.unionid;
+                                    uos.openid = qqUnion.openid;
                                     uos.GetFromQQ(userInfo);
                                     uos.enabled = true;
                                     uos.nickname = userInfo.nickname;
@@ -154,9 +154,9 @@ namespace LorroRix
                                     uos.open_type = "qq";
                                     uos.mlogin = new DataLogin()
                                     {
-                                        open_id = quu.openid,
+                                        open_id = qqUnion.openid,
                                         open_nick = userInfo.nickname,
-                                        union_id = quu.unionid,
+                                        union_id = qqUnion.unionid,
                                     };
                                     this.DialogResult = true;
                                     Close();
@@ -166,14 +166,14 @@ namespace LorroRix
                             // profile fields are not filled here, and the login call made
                             // afterwards works from this code alone.
                             case ETypeLoginNew.weixin:
-                                CLoginWX cls = new CLoginWX();
-                                string ncode = cls.Get_Code(url);
-                                if (!string.IsNullOrEmpty(ncode))
+                                CLoginWX cWX = new CLoginWX();
+                                string wxCode = cWX.Get_Code(url);
+                                if (!string.IsNullOrEmpty(wxCode))
                                 {
 
                                     uos.mlogin = new DataLogin()
                                     {
-                                        code = ncode,
+                                        code = wxCode,
                                     };
                                     this.DialogResult = true;
                                     Close();
@@ -182,21 +182,21 @@ namespace LorroRix
                                 break;
                             case ETypeLoginNew.facebook:
                                 CLoginFaceBook cfb = new CLoginFaceBook();
-                                string _code = cfb.Get_TokenNew(url);
+                                string fbToken = cfb.Get_TokenNew(url);
 
                                 // The Facebook code comes from Get_TokenNew. A null result from
                                 // the token and id exchange leaves the window open.
-                                if (!string.IsNullOrEmpty(_code))
+                                if (!string.IsNullOrEmpty(fbToken))
                                 {
 
-                                    UserOpenWX uopfb = cfb.Get_AccessTokenAndOpenId(_code);
-                                    if (uopfb != null)
+                                    UserOpenWX fbUser = cfb.Get_AccessTokenAndOpenId(fbToken);
+                                    if (fbUser != null)
                                     {
-                                        UserOpenWX userInfo = uopfb;
+                                        UserOpenWX userInfo = fbUser;
                                         uos.enabled = true;///此时已可以使用账户
                                         uos.GetFromWeiXin(userInfo);
-                                        uos.openid = uopfb.openid;
-                                        uos.unionid = uopfb.unionid;
+                                        uos.openid = fbUser.openid;
+                                        uos.unionid = fbUser.unionid;
                                         uos.nickname = userInfo.nickname;
                                         // Null Facebook profile fields become "" so the record
                                         // never holds null for these.
@@ -208,9 +208,9 @@ namespace LorroRix
                                         uos.open_type = "facebook";
                                         uos.mlogin = new DataLogin()
                                         {
-                                            open_id = uopfb.openid,
+                                            open_id = fbUser.openid,
                                             open_nick = userInfo.nickname,
-                                            union_id = uopfb.unionid,
+                                            union_id = fbUser.unionid,
                                         };
 
                                         this.DialogResult = true;
@@ -223,24 +223,24 @@ namespace LorroRix
                             case ETypeLoginNew.google:
 
                                 CLoginGoogle cLoginGoogle = new CLoginGoogle();
-                                string _code1 = cLoginGoogle.Get_Code(url);
+                                string googleToken = cLoginGoogle.Get_Code(url);
 
                                 // The Google values are copied as they arrive and may be null.
                                 // Unlike the Facebook branch, they are not turned into "".
-                                if (!string.IsNullOrEmpty(_code1))
+                                if (!string.IsNullOrEmpty(googleToken))
                                 {
 
-                                    UserOpenWX _uop = cLoginGoogle.Get_AccessTokenAndOpenId(_code1);
+                                    UserOpenWX googleUser = cLoginGoogle.Get_AccessTokenAndOpenId(googleToken);
 
                                     // The record is filled only when an openid came back.
-                                    if (!string.IsNullOrEmpty(_uop.openid))
+                                    if (!string.IsNullOrEmpty(googleUser.openid))
                                     {
-                                        UserOpenWX userInfo = _uop;
+                                        UserOpenWX userInfo = googleUser;
                                         uos.enabled = true;///此时已可以使用账户
                                         uos.GetFromWeiXin(userInfo);
 
-                                        uos.openid = _uop.openid;
-                                        uos.unionid = _uop.unionid;
+                                        uos.openid = googleUser.openid;
+                                        uos.unionid = googleUser.unionid;
                                         uos.nickname = userInfo.nickname;
                                         uos.city = userInfo.city;
                                         uos.province = userInfo.province;
@@ -251,9 +251,9 @@ namespace LorroRix
 
                                         uos.mlogin = new DataLogin()
                                         {
-                                            open_id = _uop.openid,
+                                            open_id = googleUser.openid,
                                             open_nick = userInfo.nickname,
-                                            union_id = _uop.unionid,
+                                            union_id = googleUser.unionid,
                                         };
 
                                         this.DialogResult = true;

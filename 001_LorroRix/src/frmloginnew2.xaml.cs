@@ -340,16 +340,16 @@ namespace LorroRix
         /// Shows the hint brush only while the box is empty and clears it once text is typed.
         /// Called on every change.
         /// </summary>
-        private void SetTextBoxHintUser(TextBox tbpwd)
+        private void SetTextBoxHintUser(TextBox tb)
         {
-            if (tbpwd.Text.Length == 0)
+            if (tb.Text.Length == 0)
             {
-                VisualBrush vbr = CMethod.GetHintBrush(tbpwd, tbpwd.DataContext.ToString());
-                tbpwd.Background = vbr;
+                VisualBrush vbr = CMethod.GetHintBrush(tb, tb.DataContext.ToString());
+                tb.Background = vbr;
             }
             else
             {
-                tbpwd.Background = null;
+                tb.Background = null;
             }
         }
 

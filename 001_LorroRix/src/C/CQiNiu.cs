@@ -39,13 +39,13 @@ namespace LorroRix.C
             // folders land on the same key.
             string saveKey = Path.GetFileName(file);
             string localFile = file;
-            PutPolicy putPlicy = new PutPolicy();
+            PutPolicy putPolicy = new PutPolicy();
             // The bucket:key scope limits the token to exactly this key; the key passed to the
             // uploader must be the same one.
-            putPlicy.Scope = Bucket + ":" + saveKey;
-            putPlicy.SetExpires(3600);//1个小时失效
-            putPlicy.DeleteAfterDays = 1;//1天删除，如果是永久存放则设置成0
-            string jstr = putPlicy.ToJsonString();
+            putPolicy.Scope = Bucket + ":" + saveKey;
+            putPolicy.SetExpires(3600);//1个小时失效
+            putPolicy.DeleteAfterDays = 1;//1天删除，如果是永久存放则设置成0
+            string jstr = putPolicy.ToJsonString();
             string token = Auth.CreateUploadToken(mac, jstr);
             Config config = new Config();
             // 设置上传区域
@@ -78,11 +78,11 @@ namespace LorroRix.C
             Mac mac = new Mac(AccessKey, SecretKey);//首先生成密钥
             Random r = new Random();
             string saveKey = key;
-            PutPolicy putPlicy = new PutPolicy();
-            putPlicy.Scope = Bucket + ":" + saveKey;
-            putPlicy.SetExpires(3600);//1个小时失效
-            putPlicy.DeleteAfterDays = 1;//1天删除，如果是永久存放则设置成0
-            string jstr = putPlicy.ToJsonString();
+            PutPolicy putPolicy = new PutPolicy();
+            putPolicy.Scope = Bucket + ":" + saveKey;
+            putPolicy.SetExpires(3600);//1个小时失效
+            putPolicy.DeleteAfterDays = 1;//1天删除，如果是永久存放则设置成0
+            string jstr = putPolicy.ToJsonString();
             string token = Auth.CreateUploadToken(mac, jstr);
             Config config = new Config();
             // 设置上传区域

@@ -377,10 +377,10 @@ namespace LorroRix.Common
         private static string AppSecret = "YOUR_APP_SECRET";
         public static string GetUrl()
         {
-            string urlReleseForm = "https://note.example:8084";
+            string urlReleaseForm = "https://note.example:8084";
             string urlDevForm = "https://dev.example:8082";
             //发布版一定要获取发布版地址
-            return CState.ini.IniReadValue(CString.iniSection, "UrlV1", urlReleseForm);
+            return CState.ini.IniReadValue(CString.iniSection, "UrlV1", urlReleaseForm);
         }
 
         /// <summary>
@@ -437,10 +437,10 @@ namespace LorroRix.Common
             }
             // The secret is joined to the parameter string with no separator, then MD5-hashed and
             // upper-cased. For example, secret "S" with "a=1&b=2" hashes "Sa=1&b=2".
-            string pareEncry = CMethod.GetMD5(string.Format("{0}{1}", AppSecret, paraStr.ToString())).ToUpper();
+            string sign = CMethod.GetMD5(string.Format("{0}{1}", AppSecret, paraStr.ToString())).ToUpper();
             // The method enum is formatted by name, so product_list becomes the path segment
             // ".../product_list".
-            return string.Format("{0}/{1}?{2}&sign={3}", GetUrlFront(eVer, eClass), eMethod, paraStrForm.ToString(), pareEncry);
+            return string.Format("{0}/{1}?{2}&sign={3}", GetUrlFront(eVer, eClass), eMethod, paraStrForm.ToString(), sign);
         }
 
         public static string ToDateTimeStr(DateTime dt)

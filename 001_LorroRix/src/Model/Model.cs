@@ -20,7 +20,7 @@ namespace LorroRix.Model
     /// </summary>
     public class UserItem : IComparable<UserItem>, IEquatable<UserItem>, INotifyPropertyChanged
     {
-        #region "Filed & Property"
+        #region "Field & Property"
         private string _content;
         private DateTime _client_create_time;
         private DateTime _client_update_time;
@@ -70,7 +70,7 @@ namespace LorroRix.Model
                 if (value !=this._client_create_time)
                 {
                     this._client_create_time = value;
-                    prochanged("create_time");
+                    RaisePropertyChanged("create_time");
                 }
             }
         }
@@ -85,7 +85,7 @@ namespace LorroRix.Model
                     // The label is refreshed before the notice, so a handler reading
                     // client_update_timeStr sees the new text.
                     client_update_timeStr = GetUserTime();
-                    prochanged("client_update_time");
+                    RaisePropertyChanged("client_update_time");
                 }
             }
         }
@@ -99,7 +99,7 @@ namespace LorroRix.Model
                 if (value != _update_timeStr)
                 {
                     _update_timeStr = value;
-                    prochanged("client_update_timeStr");
+                    RaisePropertyChanged("client_update_timeStr");
                 }
             }
         }
@@ -160,7 +160,7 @@ namespace LorroRix.Model
             if (GetUserTime() != client_update_timeStr)
             {
                 client_update_timeStr = GetUserTime();
-                prochanged("client_update_time");
+                RaisePropertyChanged("client_update_time");
             }
         }
 
@@ -172,7 +172,7 @@ namespace LorroRix.Model
                 if (value != this._content)
                 {
                     this._content = value;
-                    prochanged("content");
+                    RaisePropertyChanged("content");
                 }
             }
         }
@@ -232,12 +232,12 @@ namespace LorroRix.Model
                 if (value != _isTimeVisible)
                 {
                     _isTimeVisible = value;
-                    prochanged("isTimeVisible");
+                    RaisePropertyChanged("isTimeVisible");
                 }
             }
         }
         public event PropertyChangedEventHandler PropertyChanged;
-        private void prochanged(string info)
+        private void RaisePropertyChanged(string info)
         {
             if (this.PropertyChanged != null)
             {
@@ -272,7 +272,7 @@ namespace LorroRix.Model
                 if (value != _myFontFamily)
                 {
                     _myFontFamily = value;
-                    prochanged("myFontFamily");
+                    RaisePropertyChanged("myFontFamily");
                 }
             }
         }
@@ -287,7 +287,7 @@ namespace LorroRix.Model
             set
             {
                 this._myFontBrush = value;
-                prochanged("myFontBrush");
+                RaisePropertyChanged("myFontBrush");
             }
         }
 
@@ -301,7 +301,7 @@ namespace LorroRix.Model
             set
             {
                 this._myFontSize = value;
-                prochanged("myFontSize");
+                RaisePropertyChanged("myFontSize");
             }
         }
         /// <summary>
@@ -314,7 +314,7 @@ namespace LorroRix.Model
             set
             {
                 this.fontPadding = value;
-                prochanged("myFontPadding");
+                RaisePropertyChanged("myFontPadding");
             }
         }
 
@@ -341,7 +341,7 @@ namespace LorroRix.Model
             set
             {
                 this._myMargin = value;
-                prochanged("myMargin");
+                RaisePropertyChanged("myMargin");
             }
         }
         #endregion

@@ -118,17 +118,17 @@ namespace LorroRix.Model
             {
                 if (!string.IsNullOrWhiteSpace(_board_filter_rule))
                 {
-                    Cboard_filter_rule workresultlist = null;
+                    Cboard_filter_rule rule = null;
                     try
                     {
                         // Bad JSON is swallowed here, and the text "null" parses to null; both
                         // fall back to an empty tag rule below, so this getter never returns null.
-                        workresultlist = JsonConvert.DeserializeObject<Cboard_filter_rule>(_board_filter_rule);
+                        rule = JsonConvert.DeserializeObject<Cboard_filter_rule>(_board_filter_rule);
                     }
                     catch (Exception ex) { }
-                    if (workresultlist == null)
-                        workresultlist = new Cboard_filter_rule(new List<string>(), CState.contain_listDefault);
-                    return workresultlist;
+                    if (rule == null)
+                        rule = new Cboard_filter_rule(new List<string>(), CState.contain_listDefault);
+                    return rule;
                 }
                 else
                 {
@@ -167,18 +167,18 @@ namespace LorroRix.Model
             {
                 if (!string.IsNullOrWhiteSpace(_list_sort_result))
                 {
-                    List<string> workresultlist = null;
+                    List<string> list = null;
                     try
                     {
                         // As with the filter rule, bad or "null" text gives an empty list, never
                         // null, and each read is a fresh copy that must be assigned back to
                         // persist.
-                        workresultlist = JsonConvert.DeserializeObject<List<string>>(_list_sort_result);
+                        list = JsonConvert.DeserializeObject<List<string>>(_list_sort_result);
                     }
                     catch (Exception ex) { }
-                    if (workresultlist == null)
-                        workresultlist = new List<string>();
-                    return workresultlist;
+                    if (list == null)
+                        list = new List<string>();
+                    return list;
                 }
                 else
                 {
@@ -263,11 +263,11 @@ namespace LorroRix.Model
         /// <summary>
         /// 全部笔记替这些标签  全部笔记增加一条类型
         /// </summary>
-       public Cboard_filter_rule(List<string> _contail_tag,List<string> _contain_list)
+       public Cboard_filter_rule(List<string> _contain_tag,List<string> _contain_list)
         {
             // The passed lists are kept as given, not copied, so later changes to them show up in
             // this rule.
-            this.contain_tag = _contail_tag;
+            this.contain_tag = _contain_tag;
             // except_tag always starts empty here; only its setter fills it.
             this.except_tag = new List<string>();
             this.contain_list = _contain_list;

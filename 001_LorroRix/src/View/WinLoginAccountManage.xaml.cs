@@ -198,21 +198,21 @@ namespace LorroRix.View {
             // Does nothing until the worker has stored a user, so the timer keeps polling each
             // second until then.
             if (cLoginGoogle.user != null) {
-                UserOpenWX wxUser = cLoginGoogle.user;
+                UserOpenWX googleUser = cLoginGoogle.user;
                 CState.userShareForBinding.enabled = true;
-                CState.userShareForBinding.GetFromWeiXin(wxUser);
+                CState.userShareForBinding.GetFromWeiXin(googleUser);
                 // These assignments come after GetFromWeiXin, so the Google values override
                 // whatever it set.
-                CState.userShareForBinding.openid = wxUser.openid;
-                CState.userShareForBinding.unionid = wxUser.unionid;
-                CState.userShareForBinding.nickname = wxUser.nickname;
-                CState.userShareForBinding.city = wxUser.city;
-                CState.userShareForBinding.province = wxUser.province;
-                CState.userShareForBinding.country = wxUser.country;
-                CState.userShareForBinding.privilege = wxUser.privileges;
-                CState.userShareForBinding.gender = wxUser.sex;
+                CState.userShareForBinding.openid = googleUser.openid;
+                CState.userShareForBinding.unionid = googleUser.unionid;
+                CState.userShareForBinding.nickname = googleUser.nickname;
+                CState.userShareForBinding.city = googleUser.city;
+                CState.userShareForBinding.province = googleUser.province;
+                CState.userShareForBinding.country = googleUser.country;
+                CState.userShareForBinding.privilege = googleUser.privileges;
+                CState.userShareForBinding.gender = googleUser.sex;
                 CState.userShareForBinding.open_type = "google";
-                CState.userShareForBinding.mlogin = new DataLogin() { open_id = wxUser.openid, open_nick = wxUser.nickname, union_id = wxUser.unionid };//赋值旗舰版使用
+                CState.userShareForBinding.mlogin = new DataLogin() { open_id = googleUser.openid, open_nick = googleUser.nickname, union_id = googleUser.unionid };//赋值旗舰版使用
                 CState.userShareForBinding.eTypeLogin = ETypeLoginNew.google;//赋值绑定页面使用
                 LoginEnd();
                 timerOther.Stop();

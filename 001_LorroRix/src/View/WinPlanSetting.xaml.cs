@@ -375,8 +375,8 @@ namespace LorroRix.View
             this.borderMonth.Visibility = Visibility.Visible;
             this.borderMonth.Padding = new Thickness(7, 8, 7, 8);
             this.wpMonth.Children.Clear();
-            var dayString = new string[] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12" };
-            var mayString1 = new string[] { "一", "二", "三", "四", "五", "六", "七", "八", "九", "十", "十一", "十二" };
+            var monthString = new string[] { "1", "2", "3", "4", "5", "6", "7", "8", "9", "10", "11", "12" };
+            var monthStringLunar = new string[] { "一", "二", "三", "四", "五", "六", "七", "八", "九", "十", "十一", "十二" };
             this.uArrayMonth = new uBorderTextBlock[12];
             var unit = "月";
             if (CState.clan.GetLanUsingIndex() != 0)
@@ -390,7 +390,7 @@ namespace LorroRix.View
                     {
                         ViewType = 1,
                         CornerRadius = new CornerRadius(10),
-                        Text = (flag == 0 ? dayString[i - 1] : mayString1[i - 1]) + unit,
+                        Text = (flag == 0 ? monthString[i - 1] : monthStringLunar[i - 1]) + unit,
                         FontSize = 12,
                         BorderThickness = new Thickness(1),
                         IsChecked = dicChecked != null && dicChecked.ContainsKey(i),
@@ -470,19 +470,19 @@ namespace LorroRix.View
                     // month collects several days under one key.
                     if (item.Length == 4)
                     {
-                        var str1 = item.Substring(0, 2);
-                        var str2 = item.Substring(2, 2);
-                        int output1;
-                        int output2;
-                        if (int.TryParse(str1, out output1) && int.TryParse(str2, out output2))
+                        var strMonth = item.Substring(0, 2);
+                        var strDay = item.Substring(2, 2);
+                        int month;
+                        int day;
+                        if (int.TryParse(strMonth, out month) && int.TryParse(strDay, out day))
                         {
-                            if (!dicChecked.ContainsKey(output1))
+                            if (!dicChecked.ContainsKey(month))
                             {
-                                dicChecked.Add(output1, new List<int>() { output2 });
+                                dicChecked.Add(month, new List<int>() { day });
                             }
                             else
                             {
-                                dicChecked[output1].Add(output2);
+                                dicChecked[month].Add(day);
                             }
                         }
                     }

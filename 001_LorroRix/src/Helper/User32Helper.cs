@@ -185,7 +185,7 @@ namespace LorroRix.Helper
         /// </summary>
         public static IntPtr GetDesktopPtr()
         {
-            IntPtr Progman = IntPtr.Zero;
+            IntPtr workerW = IntPtr.Zero;
             IntPtr SHELLDLL_DefView = IntPtr.Zero;
             IntPtr SysListView32 = IntPtr.Zero;
             IntPtr programManager = User32Helper.FindWindow("Progman", "Program Manager");
@@ -203,13 +203,13 @@ namespace LorroRix.Helper
                 {
                     // Passing the previous WorkerW as the child-after handle walks the top-level
                     // WorkerW windows one at a time.
-                    Progman = User32Helper.FindWindowEx(IntPtr.Zero, Progman, "WorkerW", null);
-                    if (Progman == IntPtr.Zero)
+                    workerW = User32Helper.FindWindowEx(IntPtr.Zero, workerW, "WorkerW", null);
+                    if (workerW == IntPtr.Zero)
                     {
                         // No more WorkerW windows: the loop ends and Zero is returned.
                         break;
                     }
-                    SHELLDLL_DefView = User32Helper.FindWindowEx(Progman, IntPtr.Zero, "SHELLDLL_DefView", null);
+                    SHELLDLL_DefView = User32Helper.FindWindowEx(workerW, IntPtr.Zero, "SHELLDLL_DefView", null);
                     if (SHELLDLL_DefView == IntPtr.Zero)
                     {
                         // This WorkerW has no SHELLDLL_DefView. The next FindWindowEx starts after
