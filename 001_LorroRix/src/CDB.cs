@@ -193,7 +193,7 @@ namespace LorroRix
                         done_time = done_timeO;
                     else
                     {
-                        if (state == 1)
+                        if (state == (int)EnumClass.EContentState.Done)
                         {
                             done_time = update_timeNet;
                         }
@@ -495,40 +495,40 @@ namespace LorroRix
                     string type = "string";
                     switch (t)
                     {
-                        case 2:
+                        case (int)OleDbType.SmallInt:
                             type = "int";
                             break;
-                        case 3:
+                        case (int)OleDbType.Integer:
                             type = "int";
                             break;
-                        case 4:
+                        case (int)OleDbType.Single:
                             type = "Single";
                             break;
-                        case 5:
+                        case (int)OleDbType.Double:
                             type = "double";
                             break;
-                        case 6:
+                        case (int)OleDbType.Currency:
                             type = "decimal";
                             break;
-                        case 7:
+                        case (int)OleDbType.Date:
                             type = "DateTime";
                             break;
-                        case 11:
+                        case (int)OleDbType.Boolean:
                             type = "bool";
                             break;
-                        case 17:
+                        case (int)OleDbType.UnsignedTinyInt:
                             type = "byte";
                             break;
-                        case 72:
+                        case (int)OleDbType.Guid:
                             type = "string";
                             break;
-                        case 130:
+                        case (int)OleDbType.WChar:
                             type = "string";
                             break;
-                        case 131:
+                        case (int)OleDbType.Numeric:
                             type = "decimal";
                             break;
-                        case 128:
+                        case (int)OleDbType.Binary:
                             type = "string";
                             break;
                         default:

@@ -142,7 +142,7 @@ namespace LorroRix
             try
             {
                 CommRtn cr = JsonConvert.DeserializeObject<CommRtn>(ret);
-                if (cr != null && cr.err_code == 0)
+                if (cr != null && cr.err_code == (int)EnumClass.ErrCode.sucess)
                 {
                     return true;
                 }
@@ -198,14 +198,14 @@ namespace LorroRix
                 string ret = CUrlInterface.PostUrlParams(EnumClass.EMethod.log, dic);
 
                 CParaRetLogin cret = JsonConvert.DeserializeObject<CParaRetLogin>(ret);
-                if (cret == null || cret.err_code == 401)
+                if (cret == null || cret.err_code == (int)EnumClass.ErrCode.authorityErr)
                 {
                     //返回网络超时再请求一次
                     ret = CUrlInterface.PostUrlParams(EnumClass.EMethod.log, dic);
                     cret = JsonConvert.DeserializeObject<CParaRetLogin>(ret);
                 }
 
-                if (cret != null && cret.err_code == 0)
+                if (cret != null && cret.err_code == (int)EnumClass.ErrCode.sucess)
                 {
                     CState.userShare.myUid = cret.uid;
                     return true;
@@ -231,7 +231,7 @@ namespace LorroRix
             try
             {
                 CParaReturn cret = JsonConvert.DeserializeObject<CParaReturn>(ret);
-                if (cret != null && cret.err_code == 0) return true;
+                if (cret != null && cret.err_code == (int)EnumClass.ErrCode.sucess) return true;
                 return false;
             }
             catch (Exception ee)
@@ -260,7 +260,7 @@ namespace LorroRix
             CommRtn cret = null;
             try { cret = JsonConvert.DeserializeObject<CommRtn>(ret); } catch (Exception) { }
 
-            if (cret != null && cret.err_code == 0)
+            if (cret != null && cret.err_code == (int)EnumClass.ErrCode.sucess)
             {
                 return true;
             }
@@ -332,7 +332,7 @@ namespace LorroRix
                 string stickTime = jobj["stick_time"].Value<string>();
                 switch (code)
                 {
-                    case 0:
+                    case (int)EnumClass.ErrCode.sucess:
                         {
                             DateTime createm;
                             DateTime.TryParse(create_time, out createm);
@@ -392,7 +392,7 @@ namespace LorroRix
                 JToken jt = jobj["lists_info"];
                 switch (code)
                 {
-                    case 0:
+                    case (int)EnumClass.ErrCode.sucess:
                         {
                             if (jt != null)
                             {
@@ -518,7 +518,7 @@ namespace LorroRix
                 string err_msg = jobj["err_msg"].Value<string>();
                 switch (code)
                 {
-                    case 0:
+                    case (int)EnumClass.ErrCode.sucess:
                         {
                             item.listiduid = jobj["list_id"].Value<string>();
                             item.list_id = item.listiduid;

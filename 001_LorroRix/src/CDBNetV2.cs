@@ -30,7 +30,7 @@ namespace LorroRix
             try
             {
                 CommRtn ret = JsonConvert.DeserializeObject<CommRtn>(postUrlParams);
-                if (ret != null && ret.err_code == 0)
+                if (ret != null && ret.err_code == (int)ErrCode.sucess)
                 {
                     return true;
                 }
@@ -84,12 +84,12 @@ namespace LorroRix
             {
                 string postUrlParams = CUrlInterface.PostUrlParams(EMethod.log, dic);
                 CParaRetLogin result = JsonConvert.DeserializeObject<CParaRetLogin>(postUrlParams);
-                if (result == null || result.err_code == 401)
+                if (result == null || result.err_code == (int)ErrCode.authorityErr)
                 {
                     postUrlParams = CUrlInterface.PostUrlParams(EMethod.log, dic);
                     result = JsonConvert.DeserializeObject<CParaRetLogin>(postUrlParams);
                 }
-                if (result != null && result.err_code == 0)
+                if (result != null && result.err_code == (int)ErrCode.sucess)
                 {
                     CState.userShare.myUid = result.uid;
                     return true;
@@ -112,7 +112,7 @@ namespace LorroRix
             try
             {
                 CParaReturn para = JsonConvert.DeserializeObject<CParaReturn>(ret);
-                if (para != null && para.err_code == 0)
+                if (para != null && para.err_code == (int)ErrCode.sucess)
                     return true;
 
                 return false;
@@ -136,7 +136,7 @@ namespace LorroRix
             dic.Add("client_ver", "pc_3.2.0");
             string ret = CUrlInterface.PostUrlParams(EMethod.del_list, dic);
             CommRtn commRtn = JsonConvert.DeserializeObject<CommRtn>(ret);
-            if (commRtn != null && commRtn.err_code == 0)
+            if (commRtn != null && commRtn.err_code == (int)ErrCode.sucess)
             {
                 return true;
             }
@@ -211,7 +211,7 @@ namespace LorroRix
 
                 switch (err_code)
                 {
-                    case 0:
+                    case (int)ErrCode.sucess:
                         DateTime cTime;
                         DateTime.TryParse(create_time, out cTime);
 
@@ -288,7 +288,7 @@ namespace LorroRix
                             model.done_time = TimeCov.ToDateTimeCanNull(item.done_time);
                             model.stick_time = TimeCov.ToDateTimeCanNull(item.stick_time);
 
-                            if (model.state == 1 && !model.done_time.HasValue)
+                            if (model.state == (int)EListStatus.hasDone && !model.done_time.HasValue)
                             {
                                 model.done_time = model.modify_time;
                             }

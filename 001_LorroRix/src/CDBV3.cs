@@ -937,7 +937,7 @@ namespace LorroRix
             Dictionary<string, LorroRix.Model.ModelPlan> dicModel;       //子内存数据
             GetAllPlan(out dicModel);
             //可用的计划执行创建
-            List<string> listPlanIDs = dicModel.Where(item => item.Value.state == 1).Select(item => item.Key).ToList();
+            List<string> listPlanIDs = dicModel.Where(item => item.Value.state == (int)LorroRix.EnumClass.EMarkdownState.Normal).Select(item => item.Key).ToList();
             DateTime DateTimeNow = CMethod.GetDateTimeNow();
             DateTime DateTimeNowDate = DateTimeNow.Date;
 
@@ -955,7 +955,7 @@ namespace LorroRix
                     {
                         uid = CState.userShare.myUid,
                         content = m.plan_name,
-                        state = 0,
+                        state = (int)LorroRix.EnumClass.EContentState.Todo,
                         plan_id = item,
                         create_timeEx = DateTimeNow,
                         modify_timeEx = DateTimeNow,
@@ -1007,7 +1007,7 @@ namespace LorroRix
             bool isShouldCreate = false;
             switch (m.plan_type)
             {
-                case 1:     //1 每天
+                case (int)EnumClass.EPlanType.Day:     //1 每天
                     isShouldCreate = true;
                     // The comparison is >= rather than == so that a stamp dated later than today
                     // also counts as already created.
@@ -1021,8 +1021,8 @@ namespace LorroRix
                         bCreate = true;
                     }
                     break;
-                case 2: //2 每周
-                case 3: //3 每月
+                case (int)EnumClass.EPlanType.Week: //2 每周
+                case (int)EnumClass.EPlanType.Month: //3 每月
                     List<int> selectedWeekDayResult = new List<int>();
                     if (!string.IsNullOrWhiteSpace(m.plan_rule))
                     {
@@ -1040,7 +1040,7 @@ namespace LorroRix
                     // Monday to Sunday. Example: the rule "1,3,5" matches on Wednesday, where DoW
                     // is 3.
                     if (DoW == 0) DoW = 7;
-                    if (m.plan_type == 3)
+                    if (m.plan_type == (int)EnumClass.EPlanType.Month)
                         DoW = dtNow.Day;
                     if (selectedWeekDayResult.Contains(DoW))
                     {
@@ -1056,8 +1056,8 @@ namespace LorroRix
                         }
                     }
                     break;
-                case 4: // 每年
-                case 5: // 每年农历
+                case (int)EnumClass.EPlanType.Year: // 每年
+                case (int)EnumClass.EPlanType.Year2: // 每年农历
                     Dictionary<int, List<int>> dicMt = new Dictionary<int, List<int>>();
                     if (!string.IsNullOrWhiteSpace(m.plan_rule))
                     {
@@ -1086,7 +1086,7 @@ namespace LorroRix
 
                     int CurMon = dtNow.Month;
                     int CurDay = dtNow.Day;
-                    if (m.plan_type == 5)
+                    if (m.plan_type == (int)EnumClass.EPlanType.Year2)
                     {
                         // On the lunar path ChineseLunisolarCalendar numbers months 1 to 13 in a
                         // leap year. The leap month takes its own number, so every later month

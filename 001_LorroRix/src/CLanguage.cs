@@ -60,12 +60,11 @@ namespace LorroRix
 
         /// <summary>
         /// Looks up key in the section for the active language: "language0" for zh-CN and
-        /// "language1" for every other culture. The section name is built from a literal rather
-        /// than from the section field, so both must keep the same prefix.
+        /// "language1" for every other culture.
         /// </summary>
         public string GetTxt(string key)
         {
-            return CState.ini.IniReadValue("language" + GetLanUsingIndex().ToString(), key);
+            return CState.ini.IniReadValue(section + GetLanUsingIndex().ToString(), key);
         }
 
         /// <summary>

@@ -252,7 +252,7 @@ namespace LorroRix
         private void LoadData()
         {
             db.GetAllTag(out listBingObsTag);
-            listBingObsTag = listBingObsTag.Where(kv => kv.Value.state == 1).ToDictionary(kv => kv.Key, kv => kv.Value);
+            listBingObsTag = listBingObsTag.Where(kv => kv.Value.state == (int)EMarkdownState.Normal).ToDictionary(kv => kv.Key, kv => kv.Value);
             db.GetAllBoard(out listBingObsBoard);
             ReLoadPlan();
             db.GetAllBoardSetting(out dicBoardSetting);
@@ -265,7 +265,7 @@ namespace LorroRix
         private void CreateDefaultBoard()
         {
             DateTime now = CMethod.GetDateTimeNow();
-            ModelBoard board = new ModelBoard() { uid = CState.userShare.myUid, board_id = CMethod.GetTimestampNewGuid("pc_board_"), board_name = "ToDo", state = 1, create_timeEx = now, modify_timeEx = now };
+            ModelBoard board = new ModelBoard() { uid = CState.userShare.myUid, board_id = CMethod.GetTimestampNewGuid("pc_board_"), board_name = "ToDo", state = (int)EMarkdownState.Normal, create_timeEx = now, modify_timeEx = now };
             board.board_filter_rule_TagList = new Cboard_filter_rule(new List<string>() { CState.allTag }, CState.contain_listDefault);
             db.CreateBoard(board);
             dbNet.UpdateBoard(new ModelBoardObj() { item = board, status = EUpdateStatus.Create });
@@ -278,12 +278,12 @@ namespace LorroRix
         /// </summary>
         private void RefreshWindows()
         {
-            if (!listBingObsBoard.Values.Any(b => b.state == 1))
+            if (!listBingObsBoard.Values.Any(b => b.state == (int)EMarkdownState.Normal))
                 CreateDefaultBoard();
             foreach (string id in dicTodo.Keys.ToList())
             {
                 ModelBoard board;
-                if (!listBingObsBoard.TryGetValue(id, out board) || board.state != 1)
+                if (!listBingObsBoard.TryGetValue(id, out board) || board.state != (int)EMarkdownState.Normal)
                 {
                     dicTodo[id].Close();
                     dicTodo.Remove(id);
@@ -291,7 +291,7 @@ namespace LorroRix
                 else if (!dicTodo[id].IsKeyboardFocusWithin)
                     dicTodo[id].RefreshTodo(dicTodo[id].page);
             }
-            foreach (ModelBoard board in listBingObsBoard.Values.Where(b => b.state == 1 && !dicTodo.ContainsKey(b.board_id)))
+            foreach (ModelBoard board in listBingObsBoard.Values.Where(b => b.state == (int)EMarkdownState.Normal && !dicTodo.ContainsKey(b.board_id)))
             {
                 WinMain todo = new WinMain(board.board_id, false);
                 dicTodo.Add(board.board_id, todo);
@@ -326,11 +326,11 @@ namespace LorroRix
         /// </summary>
         public ModelBoardSetting GetDefaultModelBoardSetting()
         {
-            int fType = CState.ini.IniReadInt("Form", "fType", 2);
+            int fType = CState.ini.IniReadInt("Form", "fType", (int)ETypeForm.Note);
             SolidColorBrush fontColor = CState.fontColor as SolidColorBrush;
             return new ModelBoardSetting()
             {
-                WinMode = CState.ini.IniReadInt("Form", "lType", 2),
+                WinMode = CState.ini.IniReadInt("Form", "lType", (int)ETypeLayer.topmost),
                 Opacity = fType == (int)ETypeForm.Transparency ? 0.3 : fType == (int)ETypeForm.Simple ? 0.6 : 1,
                 BkgColor = fType == (int)ETypeForm.Note ? Color.FromRgb(255, 236, 140) : Colors.Black,
                 Font = CState.fontFamily.Source,
@@ -381,7 +381,7 @@ namespace LorroRix
         public void ReLoadPlan()
         {
             db.GetAllPlan(out listBingObsPlan);
-            listBingObsPlan = listBingObsPlan.Where(kv => kv.Value.state == 1).ToDictionary(kv => kv.Key, kv => kv.Value);
+            listBingObsPlan = listBingObsPlan.Where(kv => kv.Value.state == (int)EMarkdownState.Normal).ToDictionary(kv => kv.Key, kv => kv.Value);
         }
 
         /// <summary>

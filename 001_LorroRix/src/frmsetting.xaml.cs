@@ -42,7 +42,7 @@ namespace LorroRix
             Ini();
             IniTip();
             frmMainPara = frmStart;
-            if (CState.userShare.myUid != 0)
+            if (CState.userShare.myUid != CState.UidNull)
             {
                 this.UserTb.Text = CState.userShare.nickname;
                 this.txtId.Text = "uid:" + CState.userShare.myUid;
@@ -71,7 +71,7 @@ namespace LorroRix
         {
             frmMainPara = frmStart;
             this.DataContext = CState.frmViewModelEntity;
-            if (CState.userShare.myUid != 0)
+            if (CState.userShare.myUid != CState.UidNull)
             {
                 this.UserTb.Text = CState.userShare.nickname;
                 this.txtId.Text = "uid:" + CState.userShare.myUid;
@@ -123,19 +123,19 @@ namespace LorroRix
             mychkAutoRun.IsChecked = CState.is_start_up;
 
             //样式初始化
-            int lType = CState.ini.IniReadInt("Form", "lType", 2);
-            int fType = CState.ini.IniReadInt("Form", "fType", 2);
+            int lType = CState.ini.IniReadInt("Form", "lType", (int)ETypeLayer.topmost);
+            int fType = CState.ini.IniReadInt("Form", "fType", (int)ETypeForm.Note);
             switch (lType)
             {
-                case 0:
+                case (int)ETypeLayer.embed:
                     mychkEmbed.IsChecked = true;
                     SetChkLayerEnable(false);
                     break;
-                case 1:
+                case (int)ETypeLayer.normal:
                     mychkNormal.IsChecked = true;
                     SetChkLayerEnable(true);
                     break;
-                case 2:
+                case (int)ETypeLayer.topmost:
                 default:
                     mychkTopMost.IsChecked = true;
                     SetChkLayerEnable(true); 
@@ -143,13 +143,13 @@ namespace LorroRix
             }
             switch (fType)
             {
-                case 0:
+                case (int)ETypeForm.Simple:
                     mychkSimple.IsChecked = true; 
                     break;
-                case 1:
+                case (int)ETypeForm.Transparency:
                     mychkTran.IsChecked = true;
                     break;
-                case 2:
+                case (int)ETypeForm.Note:
                 default :
                     mychkNote.IsChecked = true;
                     break;
@@ -407,7 +407,7 @@ namespace LorroRix
                 frmLoginNew2 login = new frmLoginNew2();
                 login.Topmost = true;
                 login.ShowDialog();
-                if (CState.userShare.myUid != 0)
+                if (CState.userShare.myUid != CState.UidNull)
                 {
                     this.UserTb.Text = CState.userShare.nickname;
                     this.txtId.Text = "uid:" + CState.userShare.myUid;
@@ -709,7 +709,7 @@ namespace LorroRix
                 if (CMethod.DicSysKey.ContainsKey(enumKey))
                     continue;
                 // Key value 0 is skipped so it is never tested or recorded as a pressed key.
-                if ((int)enumKey == 0)
+                if (enumKey == Key.None)
                     continue;
                 else if (System.Windows.Input.Keyboard.IsKeyDown(enumKey))
                 {

@@ -150,7 +150,7 @@ namespace LorroRix.Common
             // callers must tell this apart from an empty list. On success, result is turned back
             // into text and parsed again as the list.
             CommRtn rtn = JsonConvert.DeserializeObject<CommRtn>(jsonStr);
-            if (rtn != null && rtn.err_code == 0)
+            if (rtn != null && rtn.err_code == (int)ErrCode.sucess)
             {
                 listTb = JsonConvert.DeserializeObject<List<ProductInfo>>(rtn.result.ToString());
             }
@@ -163,7 +163,7 @@ namespace LorroRix.Common
             dic.Add("uid", uid);
             string jsonStr = CUrlInterfaceV3.PostUrlParams(EClass.pay, EMethod.query_records, dic);
             CommRtn rtn = JsonConvert.DeserializeObject<CommRtn>(jsonStr);
-            if (rtn != null && rtn.err_code == 0)
+            if (rtn != null && rtn.err_code == (int)ErrCode.sucess)
             {
                 listTb = JsonConvert.DeserializeObject<List<RecordInfo>>(rtn.result.ToString());
             }
@@ -175,7 +175,7 @@ namespace LorroRix.Common
             // The order info is returned whatever err_code holds, so callers must check err_code
             // themselves.
             UnifiedOrderInfo uoInfo = JsonConvert.DeserializeObject<UnifiedOrderInfo>(jsonStr);
-            if (uoInfo != null && uoInfo.err_code == 0)
+            if (uoInfo != null && uoInfo.err_code == (int)ErrCode.sucess)
             {
                 return uoInfo;
             }
@@ -188,7 +188,7 @@ namespace LorroRix.Common
         {
             string jsonStr = CUrlInterfaceV3.PostUrlParams(EClass.pay, EMethod.pay_notice, dic);
             CommRtn rtn = JsonConvert.DeserializeObject<CommRtn>(jsonStr);
-            if (rtn != null && rtn.err_code == 0)
+            if (rtn != null && rtn.err_code == (int)ErrCode.sucess)
             {
                 return true;
             }
@@ -320,7 +320,7 @@ namespace LorroRix.Common
             string jsonStr = CUrlInterfaceV2.PostUrlParams(EClass.pay, EMethod.product_list, dic);
             // A null return covers both a non-zero err_code and an unparsable or empty reply.
             CommRtn rtn = JsonConvert.DeserializeObject<CommRtn>(jsonStr);
-            if (rtn != null && rtn.err_code == 0)
+            if (rtn != null && rtn.err_code == (int)ErrCode.sucess)
             {
                 listTb = JsonConvert.DeserializeObject<List<ProductInfo>>(rtn.result.ToString());
             }
@@ -333,7 +333,7 @@ namespace LorroRix.Common
             dic.Add("uid", uid);
             string jsonStr = CUrlInterfaceV2.PostUrlParams(EClass.pay, EMethod.query_records, dic);
             CommRtn rtn = JsonConvert.DeserializeObject<CommRtn>(jsonStr);
-            if (rtn != null && rtn.err_code == 0)
+            if (rtn != null && rtn.err_code == (int)ErrCode.sucess)
             {
                 listTb = JsonConvert.DeserializeObject<List<RecordInfo>>(rtn.result.ToString());
             }
@@ -343,7 +343,7 @@ namespace LorroRix.Common
         {
             string jsonStr = CUrlInterfaceV2.PostUrlParams(EClass.pay, EMethod.unified_order, dic);
             UnifiedOrderInfo uoInfo = JsonConvert.DeserializeObject<UnifiedOrderInfo>(jsonStr);
-            if (uoInfo != null && uoInfo.err_code == 0)
+            if (uoInfo != null && uoInfo.err_code == (int)ErrCode.sucess)
             {
                 return uoInfo;
             }
@@ -353,7 +353,7 @@ namespace LorroRix.Common
         {
             string jsonStr = CUrlInterfaceV2.PostUrlParams(EClass.pay, EMethod.pay_notice, dic);
             CommRtn rtn = JsonConvert.DeserializeObject<CommRtn>(jsonStr);
-            if (rtn != null && rtn.err_code == 0)
+            if (rtn != null && rtn.err_code == (int)ErrCode.sucess)
             {
                 return true;
             }

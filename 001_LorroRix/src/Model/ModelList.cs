@@ -259,7 +259,7 @@ namespace LorroRix.Model
             {
                 // The pin dot is yellow only for an open item (state 0) whose pin time is later
                 // than CState.dateNullDefault. Done, deleted or unpinned items get white.
-                if (this.state == 0 && stick_timeEx.HasValue && stick_timeEx.Value > CState.dateNullDefault)
+                if (this.state == (int)EContentState.Todo && stick_timeEx.HasValue && stick_timeEx.Value > CState.dateNullDefault)
                     return new SolidColorBrush(Color.FromRgb(255, 204, 0));
                 else
                     return System.Windows.Media.Brushes.White;
@@ -273,7 +273,7 @@ namespace LorroRix.Model
         {
             get
             {
-                if (this.state == 1)
+                if (this.state == (int)EContentState.Done)
                     return System.Windows.TextDecorations.Strikethrough;
                 else
                     return null;
@@ -288,7 +288,7 @@ namespace LorroRix.Model
         {
             get
             {
-                if (state == 1) return true;
+                if (state == (int)EContentState.Done) return true;
                 return false;
             }
         }
@@ -298,7 +298,7 @@ namespace LorroRix.Model
             get
             {
                 //0正常项；1完成；2删除
-                if (state == 1) return false;
+                if (state == (int)EContentState.Done) return false;
                 return true;
             }
         }

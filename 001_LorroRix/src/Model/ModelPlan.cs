@@ -63,14 +63,14 @@ namespace LorroRix.Model
                 // 5 are both year. Any other value gives an empty string.
                 switch (plan_type)
                 {
-                    case 1:
+                    case (int)EPlanType.Day:
                         return CState.clan.GetLanFromEnum(EMulLanguage.strDayShort);
-                    case 2:
+                    case (int)EPlanType.Week:
                         return CState.clan.GetLanFromEnum(EMulLanguage.strWeekShort);
-                    case 3:
+                    case (int)EPlanType.Month:
                         return CState.clan.GetLanFromEnum(EMulLanguage.strMonthShort);
-                    case 4:
-                    case 5:
+                    case (int)EPlanType.Year:
+                    case (int)EPlanType.Year2:
                         return CState.clan.GetLanFromEnum(EMulLanguage.strYearShort);
                     default:
                         return "";

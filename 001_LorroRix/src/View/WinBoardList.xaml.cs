@@ -26,7 +26,7 @@ namespace LorroRix.View
         /// </summary>
         public void RefreshBinding()
         {
-            listBoard.ItemsSource = CState.fStart.listBingObsBoard.Values.Where(b => b.state == 1).OrderBy(b => b.create_timeEx).ToList();
+            listBoard.ItemsSource = CState.fStart.listBingObsBoard.Values.Where(b => b.state == (int)EnumClass.EMarkdownState.Normal).OrderBy(b => b.create_timeEx).ToList();
         }
 
         private void listBoard_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)

@@ -377,7 +377,7 @@ namespace LorroRix.View
             #region 新建看板
             if(string.IsNullOrWhiteSpace(modelBoard.board_id))
             {
-                modelBoard.state = 1;
+                modelBoard.state = (int)EMarkdownState.Normal;
                 modelBoard.create_timeEx = modelBoard.modify_timeEx;
 
 

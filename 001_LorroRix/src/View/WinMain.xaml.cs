@@ -100,14 +100,14 @@ namespace LorroRix.View
             if (page == 1)
             {
                 List<string> order = board.list_sort_resultEx;
-                shown = tasks.Where(m => m.state == 0 || (m.state == 1 && rule.contain_list != null && rule.contain_list.Contains("2")))
+                shown = tasks.Where(m => m.state == (int)EContentState.Todo || (m.state == (int)EContentState.Done && rule.contain_list != null && rule.contain_list.Contains("2")))
                     .OrderBy(m => order.Contains(m.list_id) ? order.IndexOf(m.list_id) : int.MaxValue).ThenBy(m => m.create_timeEx).ToList();
                 foreach (ModelList m in shown)
                     m.isTimeVisible = false;
             }
             else
             {
-                shown = tasks.Where(m => m.state == 1).OrderByDescending(m => m.done_timeEx).ToList();
+                shown = tasks.Where(m => m.state == (int)EContentState.Done).OrderByDescending(m => m.done_timeEx).ToList();
                 for (int i = 0; i < shown.Count; i++)
                     shown[i].isTimeVisible = i == 0 || shown[i].client_update_timeStr != shown[i - 1].client_update_timeStr;
             }
@@ -199,7 +199,7 @@ namespace LorroRix.View
                 uid = CState.userShare.myUid,
                 list_id = CMethod.GetTimestampNewGuid("pc_list_"),
                 content = "",
-                state = 0,
+                state = (int)EContentState.Todo,
                 create_timeEx = now,
                 modify_timeEx = now,
                 tag_list = rule.contain_tag.Where(t => t != CState.allTag && t != CState.noTag).ToList(),
@@ -294,16 +294,16 @@ namespace LorroRix.View
             e.Handled = true;
             DateTime now = CMethod.GetDateTimeNow();
             EUpdateStatus status;
-            if (page == 1 && m.state == 0)
+            if (page == 1 && m.state == (int)EContentState.Todo)
             {
-                m.state = 1;
+                m.state = (int)EContentState.Done;
                 m.modify_timeEx = now;
                 m.done_timeEx = now;
                 status = EUpdateStatus.Done;
             }
-            else if (page == 2 && m.state == 1)
+            else if (page == 2 && m.state == (int)EContentState.Done)
             {
-                m.state = 0;
+                m.state = (int)EContentState.Todo;
                 m.modify_timeEx = now;
                 m.done_timeEx = null;
                 status = EUpdateStatus.Recover;

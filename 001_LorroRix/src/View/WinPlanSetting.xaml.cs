@@ -79,18 +79,18 @@ namespace LorroRix.View
             // value leaves every rule checkbox unchecked and builds no date grid.
             switch (this.modelPlan.plan_type)
             {
-                case 1:
+                case (int)EPlanType.Day:
                     this.mychkDay.IsChecked = true;
                     this.borderDate.Visibility = Visibility.Collapsed;
                     this.borderMonth.Visibility = Visibility.Collapsed;
                     break;
-                case 2:
+                case (int)EPlanType.Week:
                     this.mychkWeek.IsChecked = true;
                     this.borderDate.Visibility = Visibility.Visible;
                     this.borderMonth.Visibility = Visibility.Collapsed;
                     this.CreateWeek(listChecked);
                     break;
-                case 3:
+                case (int)EPlanType.Month:
                     this.mychkMon.IsChecked = true;
                     this.borderDate.Visibility = Visibility.Visible;
                     this.borderMonth.Visibility = Visibility.Collapsed;
@@ -98,7 +98,7 @@ namespace LorroRix.View
                     // comma list of day numbers, for example "1,15,31".
                     this.CreateDay(31, listChecked);
                     break;
-                case 4:
+                case (int)EPlanType.Year:
                     this.mychkYear.IsChecked = true;
                     this.uYear1.IsChecked = true;
                     this.uYear2.IsChecked = false;
@@ -112,7 +112,7 @@ namespace LorroRix.View
                 // Unlike case 4, this case does not set borderDate or borderMonth directly;
                 // CreateMonth shows the borders, and flag 1 labels months and days in lunar form,
                 // as choosing lunar in the dialog does.
-                case 5:
+                case (int)EPlanType.Year2:
                     this.mychkYear.IsChecked = true;
                     this.uYear1.IsChecked = false;
                     this.uYear2.IsChecked = true;
@@ -189,20 +189,20 @@ namespace LorroRix.View
                 // 保存规则
                 switch (this.modelPlan.plan_type)
                 {
-                    case 1: // 每天 不需要保存规则
+                    case (int)EPlanType.Day: // 每天 不需要保存规则
                         break;
-                    case 2: // 每周
+                    case (int)EPlanType.Week: // 每周
                         // Week rules are day numbers from 1 for Monday through 7 for Sunday,
                         // joined with commas, for example "1,3,5".
                         var listWeek = this.uArrayWeek.Where(item => item.IsChecked).Select(item => item.Tag).ToList();
                         this.modelPlan.plan_rule = string.Join(",", listWeek);
                         break;
-                    case 3: // 每月
+                    case (int)EPlanType.Month: // 每月
                         var listDay = this.uArrayDate.Where(item => item.IsChecked).Select(item => item.Tag).ToList();
                         this.modelPlan.plan_rule = string.Join(",", listDay);
                         break;
-                    case 4: // 每年
-                    case 5: // 每年（农历）
+                    case (int)EPlanType.Year: // 每年
+                    case (int)EPlanType.Year2: // 每年（农历）
                         // uArrayDate is null when a yearly plan was opened with no stored rule and
                         // the user never picked a month, so the rule is cleared instead of being
                         // read from a date grid that does not exist.
@@ -316,7 +316,7 @@ namespace LorroRix.View
                 {
                     // Yearly plans allow one day only, so clicking a day clears every other day.
                     // The clicked chip toggles itself in its own handler.
-                    if (this.modelPlan.plan_type == 4 || this.modelPlan.plan_type == 5)
+                    if (this.modelPlan.plan_type == (int)EPlanType.Year || this.modelPlan.plan_type == (int)EPlanType.Year2)
                     {
                         for (int j = 0; j < this.uArrayDate.Length; j++)
                         {
@@ -407,7 +407,7 @@ namespace LorroRix.View
                 // so a day picked before the month is lost.
                 this.uArrayMonth[i - 1].PreviewMouseLeftButtonDown += (s, e) =>
                 {
-                    if (this.modelPlan.plan_type == 4 || this.modelPlan.plan_type == 5)
+                    if (this.modelPlan.plan_type == (int)EPlanType.Year || this.modelPlan.plan_type == (int)EPlanType.Year2)
                     {
                         for (int j = 0; j < this.uArrayMonth.Length; j++)
                         {
