@@ -43,9 +43,7 @@ namespace LorroRix
                     File.WriteAllBytes(path, Properties.Resources.DB);
                 }
 
-                string result = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source =" + path + ";Jet OLEDB:Database Password =NOTE123";
-
-                return result;
+                return @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source =" + path + ";Jet OLEDB:Database Password =NOTE123";
             }
         }
 
@@ -74,7 +72,7 @@ namespace LorroRix
                     foreach (string str in list)
                     {
                         OleDbCommand cmd2 = new OleDbCommand(str, conn2);
-                        int i = cmd2.ExecuteNonQuery();
+                        cmd2.ExecuteNonQuery();
                     }
                 }
                 catch (Exception)
@@ -100,8 +98,7 @@ namespace LorroRix
             sbSql.Append(string.Format("select * from [User] where update_time > #{0:yyyy-MM-dd HH:mm:ss}# and update_time<  #{1:yyyy-MM-dd HH:mm:ss}#", start_time, end_time));
             if (state >= 0 && state <= 2)
                 sbSql.Append(" and state =" + state);
-            Dictionary<string, UserItem> dic = GetListFromDB(sbSql.ToString());
-            return dic;
+            return GetListFromDB(sbSql.ToString());
         }
 
         /// <summary>
@@ -113,7 +110,7 @@ namespace LorroRix
         public static Dictionary<string, UserItem> GetListAll(int state, LorroRix.EnumClass.ESort asc)
         {
             StringBuilder sbSql = new StringBuilder();
-            sbSql.Append(string.Format("select * from [User] where 1=1 "));
+            sbSql.Append("select * from [User] where 1=1 ");
             if (CState.userShare.myUid > 0)
                 sbSql.AppendFormat("and uid in ({0},0) ", CState.userShare.myUid);
             if (state >= 0 && state <= 2)
@@ -140,8 +137,7 @@ namespace LorroRix
                 sbSql.Append(" order by stick_time desc," + ascEnum);
             else
                 sbSql.Append(" order by " + ascEnum);
-            Dictionary<string, UserItem> dic = GetListFromDB(sbSql.ToString());
-            return dic;
+            return GetListFromDB(sbSql.ToString());
         }
 
         /// <summary>
@@ -150,9 +146,7 @@ namespace LorroRix
         /// <returns></returns>
         public static Dictionary<string, UserItem> GetListUpdate()
         {
-            string sbSql = string.Format("select * from [User] where  isupdate=False");
-            Dictionary<string, UserItem> dic = GetListFromDB(sbSql);
-            return dic;
+            return GetListFromDB("select * from [User] where  isupdate=False");
         }
 
         /// <summary>
@@ -264,7 +258,7 @@ namespace LorroRix
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    string str = list[i].ToString();
+                    string str = list[i];
                     if (str.Trim().Length > 1)
                     {
                         comm.CommandText = str;
@@ -418,8 +412,7 @@ namespace LorroRix
 
             sbCols.Remove(sbCols.Length - 1, 1);
             sbVals.Remove(sbVals.Length - 1, 1);
-            string str = string.Format("delete * from [TUserInfo]");
-            bool b = CDB.HandleDB(str);
+            CDB.HandleDB("delete * from [TUserInfo]");
             string insertstr = string.Format("insert into [TUserInfo]({0}) values({1})", sbCols.ToString(), sbVals.ToString());
             return CDB.HandleDB(insertstr);
         }
@@ -448,7 +441,6 @@ namespace LorroRix
                 DataTable dataTable = conn.GetOleDbSchemaTable(OleDbSchemaGuid.Columns, new Object[] { null, null, table_name, null });
 
                 //获取表结构
-                List<ColumnsInfo> ColumnsInfoList = new List<ColumnsInfo>();
                 foreach (DataRow row in dataTable.Rows)
                 {
                     string name = row["COLUMN_NAME"].ToString();
@@ -535,7 +527,7 @@ namespace LorroRix
                             type = "string";
                             break;
                     }
-                    ColumnsInfo.type = type.ToString();
+                    ColumnsInfo.type = type;
                     ColumnsInfo.length = row["CHARACTER_MAXIMUM_LENGTH"].ToString();
                     ColumnsInfo.isnull = bool.Parse(row["IS_NULLABLE"].ToString()) ? "True" : "";
                     ColumnsInfo.description = row["DESCRIPTION"].ToString();

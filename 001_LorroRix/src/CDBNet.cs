@@ -113,8 +113,7 @@ namespace LorroRix
 
         internal JObject ConvertJObject(string strJson)
         {
-            JObject o = JObject.Parse(strJson);
-            return o;
+            return JObject.Parse(strJson);
         }
         #endregion
 
@@ -170,8 +169,6 @@ namespace LorroRix
             clogn.mac_addr = CMethod.GetMacByIPConfig().Count > 0 ? CMethod.GetMacByIPConfig()[0] : "";
             clogn.mobile = null;
             clogn.system_info = Environment.OSVersion.ToString();
-
-            StringBuilder sb = new StringBuilder();
 
             if (userShare.open_type == "mail")
             {
@@ -298,7 +295,7 @@ namespace LorroRix
             dic.Add("end_time", TimeCov.ToDateTimeStr(end_time, true));
             dic.Add("state", state.ToString());
             dic.Add("client_ver", "pc_3.2.0");
-            string ret = CUrlInterface.PostUrlParams(EnumClass.EMethod.query_num, dic);
+            CUrlInterface.PostUrlParams(EnumClass.EMethod.query_num, dic);
             return false;
         }
 

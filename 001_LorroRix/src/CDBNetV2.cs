@@ -60,7 +60,6 @@ namespace LorroRix
             userLogin.mobile = null;
             userLogin.system_info = Environment.OSVersion.ToString();
 
-            StringBuilder parms = new StringBuilder();
             if (userShare.open_type == "mail")
             {
                 dic.Add("mail", userShare.mail);
@@ -174,7 +173,7 @@ namespace LorroRix
             dic.Add("state", state.ToString());
             dic.Add("client_ver", "pc_3.2.0");
 
-            string postUrlParams = CUrlInterface.PostUrlParams(EMethod.query_num, dic);
+            CUrlInterface.PostUrlParams(EMethod.query_num, dic);
             return false;
         }
 
@@ -492,8 +491,7 @@ namespace LorroRix
         /// <returns></returns>
         public static string LoginOut()
         {
-            string ret = CUrlInterfaceV2.PostUrlJson<string>(EMethod.logout, null, EVersion.v2);
-            return ret;
+            return CUrlInterfaceV2.PostUrlJson<string>(EMethod.logout, null, EVersion.v2);
         }
 
         /// <summary>
@@ -550,8 +548,7 @@ namespace LorroRix
         /// <returns></returns>
         public static string activity()
         {
-            string ret = CUrlInterfaceV2.PostUrlJson<string>(EMethod.activity, null, EVersion.v2);
-            return ret;
+            return CUrlInterfaceV2.PostUrlJson<string>(EMethod.activity, null, EVersion.v2);
         }
 
         /// <summary>
@@ -575,8 +572,7 @@ namespace LorroRix
         public static string GetLists(DateTime dtStart, DateTime dtEnd, int state)
         {
             ReqGet req = new ReqGet(dtStart.ToString("yyyy-MM-dd HH:mm:ss"), dtEnd.ToString("yyyy-MM-dd HH:mm:ss"), state);
-            string ret = CUrlInterfaceV2.PostUrlJson<ReqGet>(EClass.list, EMethod.get, req, EVersion.v2);
-            return ret;
+            return CUrlInterfaceV2.PostUrlJson<ReqGet>(EClass.list, EMethod.get, req, EVersion.v2);
         }
         /// <summary>
         /// 根据list_id数组获取数据
@@ -585,9 +581,7 @@ namespace LorroRix
         /// <returns></returns>
         public static string GetLists(List<string> lists)
         {
-            Req<List<string>> req = new Req<List<string>>(lists);
-            string ret = CUrlInterfaceV2.PostUrlJson<List<string>>(EClass.list, EMethod.get2, lists, EVersion.v2);
-            return ret;
+            return CUrlInterfaceV2.PostUrlJson<List<string>>(EClass.list, EMethod.get2, lists, EVersion.v2);
         }
 
 
@@ -598,8 +592,6 @@ namespace LorroRix
         {
             if (!CState.isValid())
                 return false;
-
-            var localPostDic = GetDicPara(item, new List<string> { @"list_id" });
 
             ModelItem model = new ModelItem()
             {
@@ -776,16 +768,6 @@ namespace LorroRix
             if (!CState.isValid())
                 return false;
 
-            ModelItem model = new ModelItem()
-            {
-                content = item.content,
-                checksum = CMethod.GetMD5(item.content),
-                create_time = TimeCov.ToDateTimeStr(item.create_time, true),
-                modify_time = TimeCov.ToDateTimeStr(item.client_update_time, true),
-                done_time = TimeCov.ToDateTimeStr(item.Done_time, true),
-                stick_time = TimeCov.ToDateTimeStr(item.Stick_time, true),
-                state = item.state
-            };
             var postUrlParams = GetDicPara(item, new List<string> { @"create_time" });
             string ret = CUrlInterface.PostUrlParams(EMethod.mod_list2, postUrlParams);
             return GetTxtFromUrl(ret);
@@ -899,8 +881,7 @@ namespace LorroRix
             switch (modelObj.status)
             {
                 case EUpdateStatus.Create:
-                    bool bRet1 = AddItem(modelObj.item);
-                    if (bRet1)
+                    if (AddItem(modelObj.item))
                     {
                         var listIdSql = (modelObj.item.listiduid ?? "").Replace("'", "''");
                         var guidSql = (Convert.ToString(modelObj.item.guid) ?? "").Replace("'", "''");
@@ -946,7 +927,6 @@ namespace LorroRix
         {
             if (!CState.isValid())
                 return;
-            ModelTag modelObj = obj as ModelTag;
         }
         public void UpdateTag(ModelTag item, EUpdateStatus status)
         {

@@ -77,9 +77,9 @@ namespace LorroRix
                 // update_timeNet is written only when it holds a real date. A dateNull value
                 // leaves the stored column as it is.
                 if (item.update_timeNet == CState.dateNull)
-                    sqlcommstring = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}# ,state=2,list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid));
+                    sqlcommstring = "update [User] set " + string.Format("uid={0},update_time=#{1}# ,state=2,list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid));
                 else
-                    sqlcommstring = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}# ,state=2,update_timeNet=#{2}#,list_iduid='{4}'  where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid));
+                    sqlcommstring = "update [User] set " + string.Format("uid={0},update_time=#{1}# ,state=2,update_timeNet=#{2}#,list_iduid='{4}'  where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid));
 
             }
             return CDB.HandleDB(sqlcommstring,true);
@@ -91,9 +91,9 @@ namespace LorroRix
             // State 1 marks the item done. The same dateNull rule for update_timeNet applies as in
             // Delete.
             if (item.update_timeNet == CState.dateNull)
-                sql = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}# ,state=1,list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid));
+                sql = "update [User] set " + string.Format("uid={0},update_time=#{1}# ,state=1,list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid));
             else
-                sql = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}# ,update_timeNet=#{2}# ,state=1 ,list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid));
+                sql = "update [User] set " + string.Format("uid={0},update_time=#{1}# ,update_timeNet=#{2}# ,state=1 ,list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid));
             return CDB.HandleDB(sql, true);
         }
         /// <summary>
@@ -111,7 +111,7 @@ namespace LorroRix
             StringBuilder sb = new StringBuilder();
             // This selects rows with create_time on or after start_time and update_time on or
             // before end_time.
-            sb.Append(string.Format("select * from [User] where "));
+            sb.Append("select * from [User] where ");
             sb.Append(string.Format("create_time>=#{0}# and update_time<=#{1}#", TimeCov.ToDateTimeStr(start_time), TimeCov.ToDateTimeStr(end_time)));
             // A state from 0 to 2 filters on that state. Any other value, such as -1, returns all
             // states.
@@ -142,7 +142,7 @@ namespace LorroRix
         {
             contentRet = null;
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format("select * from [User] where "));
+            sb.Append("select * from [User] where ");
             // The row is matched on guid alone. The returned object carries the list_iduid and
             // list_id arguments, not the stored values.
             sb.Append(" [guid]='" + SqlText(guid) + "'"); ;
@@ -191,7 +191,6 @@ namespace LorroRix
         {
             //state,create_time,update_time,update_timeNet,done_time
             string localTimestampStr = TimeCov.ToDateTimeStr(item.client_update_time);
-            string sql = "";
             StringBuilder sbUpdate = new StringBuilder();
             sbUpdate.AppendFormat("update [User] set uid={0},update_time=#{1}#,content='{2}', list_iduid='{3}',list_id='{4}' ", CState.userShare.myUid, localTimestampStr, item.content.Replace("'", "''"), SqlText(item.listiduid), SqlText(item.list_id));
             // state is always written. create_time and update_timeNet are written only when they
@@ -205,17 +204,16 @@ namespace LorroRix
             sbUpdate.AppendFormat("," + GetPair("done_time", item.Done_time) );
             sbUpdate.AppendFormat("," + GetPair("stick_time", item.Stick_time) );
             sbUpdate.AppendFormat(" where [guid]='{0}'", SqlText(item.guid));
-            sql = sbUpdate.ToString();
-            return CDB.HandleDB(sql,true);
+            return CDB.HandleDB(sbUpdate.ToString(),true);
         }
         public bool ModifyNew(string guid, string list_iduid, string list_id, string content, DateTime timestamp, DateTime timestampNet, int state)
         {
             string localTimestampStr = TimeCov.ToDateTimeStr(timestamp);
             string sql = "";
             if (timestampNet == CState.dateNull)
-                sql = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}#,content='{3}' ,state={4},  list_iduid='{6}',list_id='{7}' where [guid]='{5}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(timestampNet), content.Replace("'", "''"), state, SqlText(guid), SqlText(list_iduid), SqlText(list_id));
+                sql = "update [User] set " + string.Format("uid={0},update_time=#{1}#,content='{3}' ,state={4},  list_iduid='{6}',list_id='{7}' where [guid]='{5}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(timestampNet), content.Replace("'", "''"), state, SqlText(guid), SqlText(list_iduid), SqlText(list_id));
             else
-                sql = string.Format("update [User] set ") + string.Format("uid={0},update_time=#{1}#,update_timeNet=#{2}# ,content='{3}' ,state={4}  ,list_iduid='{6}',list_id='{7}' where [guid]='{5}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(timestampNet), content.Replace("'", "''"), state, SqlText(guid), SqlText(list_iduid), SqlText(list_id));
+                sql = "update [User] set " + string.Format("uid={0},update_time=#{1}#,update_timeNet=#{2}# ,content='{3}' ,state={4}  ,list_iduid='{6}',list_id='{7}' where [guid]='{5}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(timestampNet), content.Replace("'", "''"), state, SqlText(guid), SqlText(list_iduid), SqlText(list_id));
             return CDB.HandleDB(sql, true);
         }
         public bool Stick(Model.UserItem item)
@@ -241,9 +239,9 @@ namespace LorroRix
             string sql = "";
             // State 0 restores the item, and create_time is rewritten from item.create_time.
             if (item.update_timeNet == CState.dateNull)
-                sql = string.Format("update [User] set ") + string.Format("uid={0},create_time=#{5}# ,update_time=#{1}# ,state=0,  list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid), TimeCov.ToDateTimeStr(item.create_time));
+                sql = "update [User] set " + string.Format("uid={0},create_time=#{5}# ,update_time=#{1}# ,state=0,  list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid), TimeCov.ToDateTimeStr(item.create_time));
             else
-                sql = string.Format("update [User] set ") + string.Format("uid={0},create_time=#{5}# ,update_time=#{1}# ,update_timeNet=#{2}#,state=0,  list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid), TimeCov.ToDateTimeStr(item.create_time));
+                sql = "update [User] set " + string.Format("uid={0},create_time=#{5}# ,update_time=#{1}# ,update_timeNet=#{2}#,state=0,  list_iduid='{4}' where [guid]='{3}'", CState.userShare.myUid, localTimestampStr, TimeCov.ToDateTimeStr(item.update_timeNet), SqlText(item.guid), SqlText(item.listiduid), TimeCov.ToDateTimeStr(item.create_time));
             return CDB.HandleDB(sql, true);
         }
 

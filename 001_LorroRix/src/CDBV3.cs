@@ -106,8 +106,7 @@ namespace LorroRix
         {
             // An empty or null list returns true without running any SQL.
             if (listIDs == null || listIDs.Count == 0) return true;
-            string strSql = "";
-            strSql = string.Format("delete * from [TTag] where [tag_id] in ('{0}')", string.Join("','", listIDs.Select(id => SqlText(id))));
+            string strSql = string.Format("delete * from [TTag] where [tag_id] in ('{0}')", string.Join("','", listIDs.Select(id => SqlText(id))));
             return CDB.HandleDB(strSql, true);
         }
         #endregion
@@ -200,8 +199,7 @@ namespace LorroRix
         public bool DeletePlans(List<string> listIDs)
         {
             if (listIDs == null || listIDs.Count == 0) return true;
-            string strSql = "";
-            strSql = string.Format("delete * from [TPlan] where [plan_id] in ('{0}')", string.Join("','", listIDs.Select(id => SqlText(id))));
+            string strSql = string.Format("delete * from [TPlan] where [plan_id] in ('{0}')", string.Join("','", listIDs.Select(id => SqlText(id))));
             return CDB.HandleDB(strSql, true);
         }
         #endregion
@@ -286,8 +284,7 @@ namespace LorroRix
         public bool DeleteBoards(List<string> listIDs)
         {
             if (listIDs == null || listIDs.Count == 0) return true;
-            string strSql = "";
-            strSql = string.Format("delete * from [TBoard] where [board_id] in ('{0}')", string.Join("','", listIDs.Select(id => SqlText(id))));
+            string strSql = string.Format("delete * from [TBoard] where [board_id] in ('{0}')", string.Join("','", listIDs.Select(id => SqlText(id))));
             return CDB.HandleDB(strSql, true);
         }
         #endregion
@@ -486,8 +483,7 @@ namespace LorroRix
         public bool DeleteLists(List<string> listIDs)
         {
             if (listIDs == null || listIDs.Count == 0) return true;
-            string strSql = "";
-            strSql = string.Format("delete * from [TList] where [list_id] in ('{0}')", string.Join("','", listIDs.Select(id => SqlText(id))));
+            string strSql = string.Format("delete * from [TList] where [list_id] in ('{0}')", string.Join("','", listIDs.Select(id => SqlText(id))));
             return CDB.HandleDB(strSql, true);
         }
         #endregion
@@ -714,8 +710,8 @@ namespace LorroRix
                 string FontColor = string.Format("{0}", r["FontColor"]);
                 // Only the exact text "1" reads as true. Any other value, including NULL, reads as
                 // false.
-                bool Sorption = string.Format("{0}", r["Sorption"]) == "1" ? true : false;
-                bool Hide = string.Format("{0}", r["Hide"]) == "1" ? true : false;
+                bool Sorption = string.Format("{0}", r["Sorption"]) == "1";
+                bool Hide = string.Format("{0}", r["Hide"]) == "1";
 
                 if (!dicModel.ContainsKey(board_id))
                 {
@@ -896,7 +892,7 @@ namespace LorroRix
                     #region "非游客看板ToDo处理"
                     // For users with VIP days, every active guest board is set to state 2, both in
                     // memory and in the table, rather than handed to the user.
-                    System.Data.DataTable dtBoard0 = CDB.HandleDBSelect(string.Format("select board_id from TBoard  where uid=0 and state=1"), true);
+                    System.Data.DataTable dtBoard0 = CDB.HandleDBSelect("select board_id from TBoard  where uid=0 and state=1", true);
                     if (dtBoard0.Rows.Count > 0)
                     {
                         for (int i0 = 0; i0 < dtBoard0.Rows.Count; i0++)
@@ -907,7 +903,7 @@ namespace LorroRix
                                 CState.fStart.listBingObsBoard[board_id].state = 2;
                             }
                         }
-                        sqlList.Add(string.Format("update TBoard set state=2 where uid=0 and state=1", CState.userShare.myUid));
+                        sqlList.Add("update TBoard set state=2 where uid=0 and state=1");
                     }
                     #endregion
                 }
@@ -944,8 +940,7 @@ namespace LorroRix
             foreach (string item in listPlanIDs)
             {
                 LorroRix.Model.ModelPlan m = dicModel[item];
-                bool isNeedCreateList = GetIsPlanNeedCreateList(m);
-                if (isNeedCreateList)
+                if (GetIsPlanNeedCreateList(m))
                 {
                     // The stamp is set before ModifyPlan saves the plan. This makes
                     // GetIsPlanNeedCreateList return false for this plan for the rest of the day,
@@ -1138,7 +1133,7 @@ namespace LorroRix
         {
             // The probe query returns no rows, only columns. Zero columns means TBoardSort or its
             // create_time column is missing, and the database is treated as the older layout.
-            System.Data.DataTable dt = CDB.HandleDBSelect(string.Format("select create_time from TBoardSort where 1<>1"), false);
+            System.Data.DataTable dt = CDB.HandleDBSelect("select create_time from TBoardSort where 1<>1", false);
             List<string> SqlList = new List<string>();
             if (dt.Columns.Count == 0)
             {
@@ -1166,8 +1161,7 @@ namespace LorroRix
                 Dictionary<string, LorroRix.Model.ModelList> modelDic = GetUpdateList();
                 if (modelDic.Count > 0)
                 {
-                    var l = modelDic.Values.ToList();
-                    CreateList(l);
+                    CreateList(modelDic.Values.ToList());
                 }
             }
             else
@@ -1179,7 +1173,7 @@ namespace LorroRix
                 if (VerUpdateData == 1)
                 {
                     Dictionary<string, LorroRix.Model.ModelList> modelDic = GetUpdateList();
-                    System.Data.DataTable dt1 = CDB.HandleDBSelect(string.Format("select list_id from TList"), false);
+                    System.Data.DataTable dt1 = CDB.HandleDBSelect("select list_id from TList", false);
                     for (int i1 = 0; i1 < dt1.Rows.Count; i1++)
                     {
                         string keyS = string.Format("{0}", dt1.Rows[i1]["list_id"]);
@@ -1190,8 +1184,7 @@ namespace LorroRix
                     }
                     if (modelDic.Count > 0)
                     {
-                        var l = modelDic.Values.ToList();
-                        CreateList(l);
+                        CreateList(modelDic.Values.ToList());
                     }
                     //执行成功后 删除VerUpdateData节点
                     CState.ini.DelKey(CString.iniSection, "VerUpdateData");
@@ -1199,7 +1192,7 @@ namespace LorroRix
             }
             // stick_time is checked separately, so databases created by the CREATE TABLE above
             // also receive the column.
-            System.Data.DataTable dtStick = CDB.HandleDBSelect(string.Format("select stick_time from TList where 1<>1"), false);
+            System.Data.DataTable dtStick = CDB.HandleDBSelect("select stick_time from TList where 1<>1", false);
             if (dtStick.Columns.Count == 0)
             {
                 CDB.HandleDB("ALTER TABLE TList add COLUMN stick_time datetime", true);
@@ -1212,7 +1205,7 @@ namespace LorroRix
         public Dictionary<string, LorroRix.Model.ModelList> GetUpdateList()
         {
             Dictionary<string, LorroRix.Model.ModelList> modelDic = new Dictionary<string, Model.ModelList>();
-            System.Data.DataTable dt = CDB.HandleDBSelect(string.Format(@"Select ID,guid,uid,list_iduid,list_id,content,state,format(create_time,'yyyy-mm-dd HH:mm:ss') as create_time,format(update_time,'yyyy-mm-dd HH:mm:ss') as update_time,format(done_time,'yyyy-mm-dd HH:mm:ss') as done_time from [User]"), true);
+            System.Data.DataTable dt = CDB.HandleDBSelect(@"Select ID,guid,uid,list_iduid,list_id,content,state,format(create_time,'yyyy-mm-dd HH:mm:ss') as create_time,format(update_time,'yyyy-mm-dd HH:mm:ss') as update_time,format(done_time,'yyyy-mm-dd HH:mm:ss') as done_time from [User]", true);
             for (int i0 = 0; i0 < dt.Rows.Count; i0++)
             {
                 DataRow row = dt.Rows[i0];
@@ -1232,7 +1225,6 @@ namespace LorroRix
                     }
                     else
                     {
-                        list_id = CMethod.GetTimestampNewGuid("pc_list_");
                         list_id = string.Format("{0}{1}", id, guid);
                     }
                 }

@@ -118,8 +118,7 @@ namespace LorroRix
             string url = "https://graph.qq.com/oauth2.0/me?access_token=" + access_token;
             string strResult = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
             QQCallBack result = JsonConvert.DeserializeObject<QQCallBack>(strResult);
-            string openid = result.openid;
-            return openid;
+            return result.openid;
         }
         /**
      * 获取用户信息

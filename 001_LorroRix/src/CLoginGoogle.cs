@@ -44,8 +44,7 @@ namespace LorroRix
                 int pos2 = url.IndexOf("&", pos1 + pattern.Length);
                 if (pos2 < 0)
                     pos2 = url.Length;
-                string code = url.Substring(pos1 + pattern.Length, (pos2 - pos1 - pattern.Length));
-                return code;
+                return url.Substring(pos1 + pattern.Length, (pos2 - pos1 - pattern.Length));
             }
             else
                 return null;
@@ -89,8 +88,7 @@ namespace LorroRix
             string url = "https://graph.qq.com/oauth2.0/me?access_token=" + access_token;
             string strResult = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
             QQCallBack result = JsonConvert.DeserializeObject<QQCallBack>(strResult);
-            string openid = result.openid;
-            return openid;
+            return result.openid;
         }
         /**
      * 获取用户信息
@@ -160,7 +158,7 @@ namespace LorroRix
             var task = System.Threading.Tasks.Task.Factory.StartNew(() => http.GetContext());
 
             var response = task.Result.Response;
-            string responseString = string.Format("<html><head><meta http-equiv='refresh' content='10;url=https://google.com'></head><body>Please return to the app.</body></html>");
+            string responseString = "<html><head><meta http-equiv='refresh' content='10;url=https://google.com'></head><body>Please return to the app.</body></html>";
             var buffer = System.Text.Encoding.UTF8.GetBytes(responseString);
             response.ContentLength64 = buffer.Length;
             var responseOutput = response.OutputStream;
@@ -196,7 +194,6 @@ namespace LorroRix
 
         private void performCodeExchange(string code, string code_verifier, string redirectURI)
         {
-            string tokenRequestURI = tokenEndpoint;
             string tokenRequestBody = string.Format("code={0}&redirect_uri={1}&client_id={2}&code_verifier={3}&client_secret={4}&scope=&grant_type=authorization_code",
                 code,
                 System.Uri.EscapeDataString(redirectURI),
@@ -206,7 +203,7 @@ namespace LorroRix
                 );
 
             // sends the request
-            System.Net.HttpWebRequest tokenRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(tokenRequestURI);
+            System.Net.HttpWebRequest tokenRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(tokenEndpoint);
             tokenRequest.Method = "POST";
             tokenRequest.ContentType = "application/x-www-form-urlencoded";
             tokenRequest.Accept = "Accept=text/html,application/xhtml+xml,application/xml;q=0.9,*/*;q=0.8";
@@ -253,8 +250,7 @@ namespace LorroRix
         private void userinfoCall(string access_token)
         {
             // builds the  request
-            string userinfoRequestURI = userInfoEndpoint;
-            System.Net.HttpWebRequest userinfoRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(userinfoRequestURI);
+            System.Net.HttpWebRequest userinfoRequest = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(userInfoEndpoint);
             userinfoRequest.Method = "GET";
             userinfoRequest.Headers.Add(string.Format("Authorization: Bearer {0}", access_token));
             userinfoRequest.ContentType = "application/x-www-form-urlencoded";

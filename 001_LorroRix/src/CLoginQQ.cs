@@ -53,8 +53,7 @@ namespace LorroRix
             string repStr = MyHttpHelper.HttpNormalGet(url);
             if (repStr.Contains("access_token="))
             {
-                string access_token = repStr.Substring(repStr.IndexOf("access_token=") + 13, 32);
-                return access_token;
+                return repStr.Substring(repStr.IndexOf("access_token=") + 13, 32);
             }
             else
                 return "";
@@ -70,8 +69,7 @@ namespace LorroRix
             var url = "https://graph.qq.com/oauth2.0/me?access_token=" + access_token;
             var res = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
             QQCallBack model = JsonConvert.DeserializeObject<QQCallBack>(res);
-            string openID = model.openid;
-            return openID;
+            return model.openid;
         }
 
         /// <summary>
@@ -83,8 +81,7 @@ namespace LorroRix
         {
             var url = string.Format("https://graph.qq.com/oauth2.0/me?access_token={0}&unionid=1", access_token);
             var res = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
-            QQCallBackUnion model = JsonConvert.DeserializeObject<QQCallBackUnion>(res);           
-            return model;
+            return JsonConvert.DeserializeObject<QQCallBackUnion>(res);
         }
 
         /// <summary>
@@ -97,8 +94,7 @@ namespace LorroRix
         {
             var url = string.Format("https://graph.qq.com/user/get_user_info?oauth_consumer_key={0}&access_token={1}&openid={2}&format=json", client_id, access_token, open_id);
             var str = MyHttpHelper.HttpNormalGet(url);
-            UserOpenQQ user = JsonConvert.DeserializeObject<UserOpenQQ>(str);
-            return user;
+            return JsonConvert.DeserializeObject<UserOpenQQ>(str);
                 
         }
 

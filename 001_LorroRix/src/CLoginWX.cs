@@ -70,8 +70,7 @@ namespace LorroRix
             var url = "https://graph.qq.com/oauth2.0/me?access_token=" + access_token;
             var res = MyHttpHelper.HttpNormalGet(url).Replace("callback(", "").Replace(");", "");
             QQCallBack model = JsonConvert.DeserializeObject<QQCallBack>(res);
-            string openID = model.openid;
-            return openID;
+            return model.openid;
         }
 
        /// <summary>

@@ -65,8 +65,6 @@ namespace LorroRix
                             sb.Append("\r\n");
                     }
 
-                    var handle = new WindowInteropHelper(win).Handle;
-                    var screen1 = System.Windows.Forms.Screen.FromHandle(handle);
                     var workArea = SystemParameters.WorkArea;
 
                     if (screen != null)
@@ -176,8 +174,8 @@ namespace LorroRix
                 case ETypeLayer.embed:
                     {
                         win.Topmost = false;
-                        int setResult = User32Helper.SetWindowLong(handle, GWLParameter.GWL_HWNDPARENT, progmanPtr.ToInt32());
-                        bool isSuccess = User32Helper.SetWindowPos(handle, CStatus.HWND_BOTTOM, 0, 0, 0, 0,
+                        User32Helper.SetWindowLong(handle, GWLParameter.GWL_HWNDPARENT, progmanPtr.ToInt32());
+                        User32Helper.SetWindowPos(handle, CStatus.HWND_BOTTOM, 0, 0, 0, 0,
                                       UFlag.SWP_NOACTIVATE | UFlag.SWP_NOMOVE | UFlag.SWP_NOOWNERZORDER | UFlag.SWP_NOSENDCHANGING | UFlag.SWP_NOSIZE);
                     }
                     break;

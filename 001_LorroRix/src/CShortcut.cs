@@ -18,7 +18,7 @@ namespace LorroRix
 
                 string cutfilename = System.IO.Path.Combine(lnkDir, lnkName );
                 //创建Shell实例，并强制转换为WshShell类型
-                WshShell shell = new WshShell() as WshShell;
+                WshShell shell = new WshShell();
                 //创建Shell快捷方式，并强制转换为IWshShortcut类型
                 IWshShortcut link = (IWshShortcut)shell.CreateShortcut(cutfilename);
                 //设置快捷方式指向文件
@@ -40,14 +40,13 @@ namespace LorroRix
 
         public string Read(string pathCut )
         {
-            WshShell shell = new WshShell() as WshShell;
+            WshShell shell = new WshShell();
             //创建Shell快捷方式，并转换为IWshShortcut类型
             IWshShortcut link = shell.CreateShortcut(pathCut);
             if (link != null)
             {
                 //快捷方式指向的文件
-                string paths = link.TargetPath ;
-                return paths;
+                return link.TargetPath;
             }
             else return "";
             

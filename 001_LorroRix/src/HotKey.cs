@@ -88,7 +88,7 @@ namespace LorroRix
 
             Window = win;
             ControlKey = (uint)control;
-            Key = ((uint)key);
+            Key = (uint)key;
 
             // The id is built from the modifier flags (0 to 15) plus sixteen times the virtual
             // key, so no two combinations share one. Ctrl (2) with key 65 gives id 1042. It is

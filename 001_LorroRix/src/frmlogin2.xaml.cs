@@ -192,24 +192,23 @@ namespace LorroRix
                                     UserOpenWX fbUser = cfb.Get_AccessTokenAndOpenId(fbToken);
                                     if (fbUser != null)
                                     {
-                                        UserOpenWX userInfo = fbUser;
                                         uos.enabled = true;///此时已可以使用账户
-                                        uos.GetFromWeiXin(userInfo);
+                                        uos.GetFromWeiXin(fbUser);
                                         uos.openid = fbUser.openid;
                                         uos.unionid = fbUser.unionid;
-                                        uos.nickname = userInfo.nickname;
+                                        uos.nickname = fbUser.nickname;
                                         // Null Facebook profile fields become "" so the record
                                         // never holds null for these.
-                                        uos.city = userInfo.city == null ? "" : userInfo.city;
-                                        uos.province = userInfo.province == null ? "" : userInfo.province;
-                                        uos.country = userInfo.country == null ? "" : userInfo.country;
-                                        uos.privilege = userInfo.privileges == null ? "" : userInfo.privileges;
-                                        uos.gender = userInfo.sex;
+                                        uos.city = fbUser.city == null ? "" : fbUser.city;
+                                        uos.province = fbUser.province == null ? "" : fbUser.province;
+                                        uos.country = fbUser.country == null ? "" : fbUser.country;
+                                        uos.privilege = fbUser.privileges == null ? "" : fbUser.privileges;
+                                        uos.gender = fbUser.sex;
                                         uos.open_type = "facebook";
                                         uos.mlogin = new DataLogin()
                                         {
                                             open_id = fbUser.openid,
-                                            open_nick = userInfo.nickname,
+                                            open_nick = fbUser.nickname,
                                             union_id = fbUser.unionid,
                                         };
 
@@ -235,24 +234,23 @@ namespace LorroRix
                                     // The record is filled only when an openid came back.
                                     if (!string.IsNullOrEmpty(googleUser.openid))
                                     {
-                                        UserOpenWX userInfo = googleUser;
                                         uos.enabled = true;///此时已可以使用账户
-                                        uos.GetFromWeiXin(userInfo);
+                                        uos.GetFromWeiXin(googleUser);
 
                                         uos.openid = googleUser.openid;
                                         uos.unionid = googleUser.unionid;
-                                        uos.nickname = userInfo.nickname;
-                                        uos.city = userInfo.city;
-                                        uos.province = userInfo.province;
-                                        uos.country = userInfo.country;
-                                        uos.privilege = userInfo.privileges;
-                                        uos.gender = userInfo.sex;
+                                        uos.nickname = googleUser.nickname;
+                                        uos.city = googleUser.city;
+                                        uos.province = googleUser.province;
+                                        uos.country = googleUser.country;
+                                        uos.privilege = googleUser.privileges;
+                                        uos.gender = googleUser.sex;
                                         uos.open_type = "google";
 
                                         uos.mlogin = new DataLogin()
                                         {
                                             open_id = googleUser.openid,
-                                            open_nick = userInfo.nickname,
+                                            open_nick = googleUser.nickname,
                                             union_id = googleUser.unionid,
                                         };
 

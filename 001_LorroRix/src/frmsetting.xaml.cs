@@ -172,7 +172,7 @@ namespace LorroRix
             btnShortCut.Content = hotStr;
 
             // Any value other than 0 counts as snapping on.
-            mychkSorption.IsChecked = CState.cSetting.sorption == 0 ? false : true;
+            mychkSorption.IsChecked = CState.cSetting.sorption != 0;
         }
 
         private void IniTip()
@@ -554,7 +554,7 @@ namespace LorroRix
             {
                 string strMsg = "未查询到产品列表，请稍后再试！";
                 WinMessage msg = new WinMessage(strMsg);
-                bool? rtn = msg.ShowDialog();
+                msg.ShowDialog();
             }
           
         }
@@ -735,7 +735,7 @@ namespace LorroRix
             bool flag = true;
             if (this.listKeyUser.Count == 1 && listKeySys.Count == 0)
             {
-                if ((int)listKeyUser[0] < (int)System.Windows.Forms.Keys.F1 || (int)listKeyUser[0] > (int)System.Windows.Forms.Keys.F12)
+                if (listKeyUser[0] < System.Windows.Forms.Keys.F1 || listKeyUser[0] > System.Windows.Forms.Keys.F12)
                     flag = false;
             }
             else if (this.listKeyUser.Count == 0)

@@ -103,8 +103,7 @@ namespace LorroRix
                 // This runs after the BitmapSource is created, because the conversion still reads
                 // from the bitmap's handle.
                 bitmap.Dispose();
-                ImageBrush bsh = new ImageBrush(b);
-                return bsh;
+                return new ImageBrush(b);
             }
             catch (Exception)
             {

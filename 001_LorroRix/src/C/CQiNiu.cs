@@ -34,11 +34,9 @@ namespace LorroRix.C
         public bool UpLoadFile(string file)
         {
             Mac mac = new Mac(AccessKey, SecretKey);//首先生成密钥
-            Random r = new Random();
             // The storage key is the bare file name, so files with the same name from different
             // folders land on the same key.
             string saveKey = Path.GetFileName(file);
-            string localFile = file;
             PutPolicy putPolicy = new PutPolicy();
             // The bucket:key scope limits the token to exactly this key; the key passed to the
             // uploader must be the same one.
@@ -55,7 +53,7 @@ namespace LorroRix.C
             //分块上传的块大小
             config.ChunkSize = ChunkUnit.U1024K;
             FormUploader fu = new FormUploader(config);
-            HttpResult result = fu.UploadFile(localFile, saveKey, token, null);
+            HttpResult result = fu.UploadFile(file, saveKey, token, null);
             // Only HTTP 200 counts as success; every other result code returns false.
             if (result.Code == 200)
             {
@@ -76,10 +74,8 @@ namespace LorroRix.C
         public bool UpLoadFile(byte[] data, string key)
         {
             Mac mac = new Mac(AccessKey, SecretKey);//首先生成密钥
-            Random r = new Random();
-            string saveKey = key;
             PutPolicy putPolicy = new PutPolicy();
-            putPolicy.Scope = Bucket + ":" + saveKey;
+            putPolicy.Scope = Bucket + ":" + key;
             putPolicy.SetExpires(3600);//1个小时失效
             putPolicy.DeleteAfterDays = 1;//1天删除，如果是永久存放则设置成0
             string jstr = putPolicy.ToJsonString();

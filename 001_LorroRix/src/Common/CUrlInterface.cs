@@ -54,7 +54,6 @@ namespace LorroRix.Common
             }
             // 定义List 对key排序
             List<string> keyList = new List<string>();
-            List<string> keyEncodeList = new List<string>();
 
             foreach (KeyValuePair<string, string> kvp in dicHead)
             {
@@ -237,7 +236,6 @@ namespace LorroRix.Common
             }
             // 定义List 对key排序
             List<string> keyList = new List<string>();
-            List<string> keyEncodeList = new List<string>();
 
             foreach (KeyValuePair<string, string> kvp in dicHead)
             {
@@ -412,7 +410,6 @@ namespace LorroRix.Common
                 }
             }
             List<string> keys = new List<string>();
-            List<string> encryVale = new List<string>();
             foreach (var item in dic)
             {
                 keys.Add(item.Key);
@@ -469,8 +466,7 @@ namespace LorroRix.Common
         public static string PostUrlParams(EMethod eMethod, Dictionary<string, string> mdicPara)
         {
             string url = GetUrlParams(EVersion.none, EnumClass.EClass.none, eMethod, mdicPara);
-            string ret = MyHttpHelper.HttpPost(url);
-            return ret;
+            return MyHttpHelper.HttpPost(url);
         }
 
         /// <summary>
@@ -479,8 +475,7 @@ namespace LorroRix.Common
         public static string GetUrlParams(EMethod eMethod, Dictionary<string, string> mdicPara)
         {
             string url = GetUrlParams(EVersion.none, EnumClass.EClass.none, eMethod, mdicPara);
-            string ret = MyHttpHelper.HttpGet(url);
-            return ret;
+            return MyHttpHelper.HttpGet(url);
         }
 
         #region 新接口

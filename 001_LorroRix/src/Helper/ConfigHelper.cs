@@ -25,7 +25,7 @@ namespace LorroRix.Helper
             {
                 if (key == strKey)
                 {
-                    return config.AppSettings.Settings[strKey].Value.ToString();
+                    return config.AppSettings.Settings[strKey].Value;
                 }
             }
             return null;

@@ -153,8 +153,7 @@ namespace LorroRix.Helper
             // that into '\0'. A dead (accent) key comes back with its top bit set, which is
             // cleared to leave the accent's character.
             int a = MapVirtualKey((uint)k, 2) & 0x7FFFFFFF;
-            char ch = Convert.ToChar(a);
-            return ch;
+            return Convert.ToChar(a);
         }
         /// <summary>
         /// 将键码转换成字符串

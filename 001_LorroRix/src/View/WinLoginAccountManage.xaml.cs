@@ -154,7 +154,6 @@ namespace LorroRix.View {
         /// </summary>
         private void LoginEnd() {
 
-            string msgErr;
             try {
                 // Only the binding copy of the user is sent, so the signed-in account in
                 // CState.userShare is left unchanged.
@@ -182,8 +181,7 @@ namespace LorroRix.View {
         private void gridLoginOffClick(object sender, MouseButtonEventArgs e) {
             // When ExitUser returns false, the window stays open and the settings window keeps its
             // login state.
-            bool bb = CState.fStart.ExitUser();
-            if (bb) {
+            if (CState.fStart.ExitUser()) {
                 if (CState.fStart.wSetting != null)
                     CState.fStart.wSetting.EnableLogin(false);
                 this.Close();

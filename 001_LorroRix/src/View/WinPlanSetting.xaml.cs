@@ -592,14 +592,12 @@ namespace LorroRix.View
             string res;
             if (iDay == 20)
             {
-                res = "二十";
-                return res;
+                return "二十";
             }
 
             if (iDay == 30)
             {
-                res = "三十";
-                return res;
+                return "三十";
             }
             res = str.Substring((iDay - 1) / 10, 1);
             res += strNumber.Substring((iDay - 1) % 10, 1);
