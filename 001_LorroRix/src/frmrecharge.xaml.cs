@@ -58,8 +58,8 @@ namespace LorroRix
                     {
                         // Any failure while fetching the remaining days is swallowed, so the shown
                         // value simply stays unchanged.
-                        int day0 = CDBNetV2.vip_days();
-                        if (day0 != CState.frmViewModelEntity.mVipDays) CState.frmViewModelEntity.mVipDays = day0;
+                        int vipDays = CDBNetV2.vip_days();
+                        if (vipDays != CState.frmViewModelEntity.mVipDays) CState.frmViewModelEntity.mVipDays = vipDays;
                     }
                     catch (Exception)
                     {
@@ -73,13 +73,13 @@ namespace LorroRix
             this.DragMove();
         }
 
-        private void CreateCheckButtonList(List<ProductItem> dic)
+        private void CreateCheckButtonList(List<ProductItem> products)
         {
-            myCheckButtonArr = new ViewCtrl.uPrice[dic.Count];
+            myCheckButtonArr = new ViewCtrl.uPrice[products.Count];
             int n = 0;
             int offLeft = 33;
             int offTop = 130;
-            foreach (var item in dic)
+            foreach (var item in products)
             {
                 ViewCtrl.uPrice btn = new ViewCtrl.uPrice();
                 btn.Width = 280;
@@ -119,7 +119,7 @@ namespace LorroRix
             // background.
             if (myCheckButtonArr.Length>0)
             {
-                myCheckButtonClick(dic.ElementAt(0), myCheckButtonArr[0]);
+                myCheckButtonClick(products.ElementAt(0), myCheckButtonArr[0]);
             }
         }
 
@@ -136,10 +136,10 @@ namespace LorroRix
             btn.IsChecked = true;
             CState.frmViewModelEntity.mTxtRechargeAmountInfo = string.Format("{0} ¥{1:0.00}", CState.clan.GetLanFromEnum(EMulLanguage.tipPay), item.amount / 100.0 );
             var req = new { product_id = item.product_id, trade_type = "NATIVE" };
-            var dic = CDBNetV2.unified_order(req);
-            if (dic.Item1)
+            var order = CDBNetV2.unified_order(req);
+            if (order.Item1)
             {
-                string base64_code = dic.Item2;
+                string base64_code = order.Item2;
                 // On success Item2 holds the QR image as base64. On failure it holds a message,
                 // which is shown in place of the amount text.
                 byte[] imageBytes = System.Convert.FromBase64String(base64_code);
@@ -148,7 +148,7 @@ namespace LorroRix
             }
             else
             {
-                CState.frmViewModelEntity.mTxtRechargeAmountInfo = CState.clan.GetLanUsingIndex() == 1 ? dic.Item2.Replace("不满足限时优惠条件", "Unmet offer" ) : dic.Item2;
+                CState.frmViewModelEntity.mTxtRechargeAmountInfo = CState.clan.GetLanUsingIndex() == 1 ? order.Item2.Replace("不满足限时优惠条件", "Unmet offer" ) : order.Item2;
                 gridBarcode.Background = CState.CvtBmpToBsh(LorroRix.Properties.Resources.barcode);
             }
         }

@@ -127,14 +127,14 @@ namespace LorroRix.View {
         /// 已获得信息登录
         /// </summary>
         private void LoginEnd() {
-            string s;
+            string retErr;
 
-            // On failure, s holds the message that is shown to the user.
-            bool ss = net.Login_V2(CState.userShare, out s);
-            if (ss) {
+            // On failure, retErr holds the message that is shown to the user.
+            bool isSuccess = net.Login_V2(CState.userShare, out retErr);
+            if (isSuccess) {
                 if (CState.userShare.open_type == "mail") {
-                    int i = CState.userShare.mail.IndexOf("@");
-                    CState.userShare.nickname = CState.userShare.mail.Substring(0, i);
+                    int indexOfAt = CState.userShare.mail.IndexOf("@");
+                    CState.userShare.nickname = CState.userShare.mail.Substring(0, indexOfAt);
                     CState.userShare.unionid = CState.userShare.mail;
                 }
                 // The user is stored before ChangeUid runs.
@@ -148,7 +148,7 @@ namespace LorroRix.View {
 
             }
             else {
-                new WinMessage(s).ShowDialog();
+                new WinMessage(retErr).ShowDialog();
             }
         }
         /// <summary>
@@ -177,19 +177,19 @@ namespace LorroRix.View {
             // Polling continues until the worker has stored a user. The Google values then
             // overwrite whatever GetFromWeiXin set.
             if (cLoginGoogle.user != null) {
-                UserOpenWX wxUser = cLoginGoogle.user;
+                UserOpenWX googleUser = cLoginGoogle.user;
                 CState.userShare.enabled = true;
-                CState.userShare.GetFromWeiXin(wxUser);
-                CState.userShare.openid = wxUser.openid;
-                CState.userShare.unionid = wxUser.unionid;
-                CState.userShare.nickname = wxUser.nickname;
-                CState.userShare.city = wxUser.city;
-                CState.userShare.province = wxUser.province;
-                CState.userShare.country = wxUser.country;
-                CState.userShare.privilege = wxUser.privileges;
-                CState.userShare.gender = wxUser.sex;
+                CState.userShare.GetFromWeiXin(googleUser);
+                CState.userShare.openid = googleUser.openid;
+                CState.userShare.unionid = googleUser.unionid;
+                CState.userShare.nickname = googleUser.nickname;
+                CState.userShare.city = googleUser.city;
+                CState.userShare.province = googleUser.province;
+                CState.userShare.country = googleUser.country;
+                CState.userShare.privilege = googleUser.privileges;
+                CState.userShare.gender = googleUser.sex;
                 CState.userShare.open_type = "google";
-                CState.userShare.mlogin = new DataLogin() { open_id = wxUser.openid, open_nick = wxUser.nickname, union_id = wxUser.unionid };//赋值旗舰版使用
+                CState.userShare.mlogin = new DataLogin() { open_id = googleUser.openid, open_nick = googleUser.nickname, union_id = googleUser.unionid };//赋值旗舰版使用
                 CState.userShare.eTypeLogin = ETypeLoginNew.google;//赋值绑定页面使用
                 LoginEnd();
                 timerOther.Stop();
