@@ -25,8 +25,7 @@ namespace YInfo
         {
             // 621355968000000000 is the tick count of 1970-01-01 UTC, and a tick is 100 ns, so
             // this yields Unix seconds, e.g. 10000000 ticks past that instant gives 1.
-            long seconds = (dt.ToUniversalTime().Ticks - 621355968000000000) / 10000000;
-            return seconds;
+            return (dt.ToUniversalTime().Ticks - 621355968000000000) / TimeSpan.TicksPerSecond;
         }
     }
 }

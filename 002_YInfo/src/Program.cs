@@ -25,7 +25,7 @@ namespace YInfo
                 dicPara.Add("event_name", "安装成功");
                 dicPara.Add("event_result", "");
                 // The first adapter address found, or empty when ipconfig lists none.
-                dicPara.Add("device_id1", GetMacByIPConfig().Count > 0 ? macList[0] : "");
+                dicPara.Add("device_id1", macList.Count > 0 ? macList[0] : "");
                 dicPara.Add("device_id2", GetCpuID().Trim());
                 dicPara.Add("device_id3", GetDiskID().Trim());
                 dicPara.Add("client_version", CMethod.versionAndType);
@@ -34,7 +34,7 @@ namespace YInfo
                 string address = args.Length > 0 ? args[0] : "https://reports.example/report/commonreport";
                 string postJson = GetJsonParams(dicPara);
 
-                string result = HttpPostJsonAndHeader(address, postJson, "");
+                HttpPostJsonAndHeader(address, postJson, "");
             }
             catch (Exception)
             {
@@ -151,9 +151,6 @@ namespace YInfo
                 // throws.
                 return "unknow";
             }
-            finally
-            {
-            }
         }
 
         public static string GetDiskID()
@@ -179,16 +176,15 @@ namespace YInfo
         //固定方法发送Post Json请求和header头域
         internal static string HttpPostJsonAndHeader(string url, string jsonParas, string token)
         {
-            string strURL = url;
             //创建一个HTTP请求  
-            HttpWebRequest request = WebRequest.Create(strURL) as HttpWebRequest;
+            HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
             if (request == null)
             {
                 return string.Empty;
             }
             // Timestamp is Unix seconds from the caller's local clock converted to UTC.
             request.Headers.Add("X-Dalsara-Timestamp", CMethod.GetTimeStamp(DateTime.Now).ToString());
-            request.Headers.Add("X-Dalsara-AppVersion", $"{CMethod.versionAndType}");
+            request.Headers.Add("X-Dalsara-AppVersion", CMethod.versionAndType);
             // Main passes an empty token, so this header is sent with no value.
             request.Headers.Add("X-Dalsara-Authorization", token);
             request.Method = "POST";//上传json方式  
@@ -212,9 +208,7 @@ namespace YInfo
                         Stream stream = webResponse.GetResponseStream();
                         StreamReader reader = new StreamReader(stream, Encoding.UTF8);
                         // 读取  
-                        string strReturn = reader.ReadToEnd();
-
-                        return strReturn;
+                        return reader.ReadToEnd();
                     }
                     else
                     {
