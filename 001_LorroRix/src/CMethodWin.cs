@@ -162,7 +162,7 @@ namespace LorroRix
         /// 窗体属性设置
         /// </summary>
         /// <param name="win">窗体</param>
-        /// <param name="sTypeLayter">窗体层类型 L_embed 背景层 L_normal 普通层  L_topmost 浮动层</param>
+        /// <param name="sTypeLayer">窗体层类型 L_embed 背景层 L_normal 普通层  L_topmost 浮动层</param>
         public static void SetFormStyle(Window win, ETypeLayer sTypeLayer)
         {
             var handle = new WindowInteropHelper(win).Handle;
